@@ -1,0 +1,618 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Configuration;
+
+using System.IO;
+using System.Data;
+using MVCWeb.Helpers;
+using MVCWeb.Models;
+using MVCWeb.Models.ViewData;
+
+namespace MVCWeb.Controllers
+{
+    public class DocController : BaseController
+    {
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+
+        public ActionResult Index()
+        {
+            if (Session["CommunityId"] == null)
+                return RedirectToAction("Index", "SelectCommunity", new { ReturnUrl = Request.RawUrl });
+
+            int communityId = Convert.ToInt32(Session["CommunityId"]);
+
+            Community c = dc.Communities.Single(x => x.CommunityId == communityId);
+
+            ViewData["CommunityName"] = c.Name;
+            ViewData["CommunityId"] = c.CommunityId;
+            ViewData["CurrentView"] = string.Format("Welcome to {0}", c.Name);
+
+            if (!string.IsNullOrEmpty(c.ImgUrl))
+            {
+                ViewData["CommunityImgUrl"] = string.Format("<img alt='' class='CommunityImage'  src='{0}' />", Url.Content(string.Concat("~/", c.ImgUrl)));
+            }
+            else
+            {
+                ViewData["CommunityImgUrl"] = string.Empty;
+            }
+            return View();
+        }
+
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult IndexCommunityDoc()
+        {
+            if (Session["CommunityId"] == null)
+                return RedirectToAction("Index", "SelectCommunity", new { ReturnUrl = Request.RawUrl });
+            int communityId = Convert.ToInt32(Session["CommunityId"]);
+            var comCateDocList = dc.CommunityDocs.Where(x => x.CommunityId == communityId).ToList();
+            IList<Doc> model = new List<Doc>();
+            foreach (CommunityDoc cDoc in comCateDocList)
+            {
+                model.Add(cDoc.Doc);
+            }
+            return View(model);
+        }
+
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult IndexOfLegislative()
+        {
+            IQueryable<IGrouping<DocCategory, Doc>> query = from x in dc.Docs
+                                                            where x.DocCategoryId == 1 //Legislative Category id = 1
+                                                            group x by x.DocCategory;
+
+            var result = query.Select(r => new { Category = r.Key, Docs = r });
+
+            IList<DocCategory> categories = new List<DocCategory>();
+            foreach (var item in result)
+            {
+                DocCategory dc = new DocCategory();
+                dc.Category = Convert.ToString(item.Category.Category);
+                dc.DocCategoryId = item.Category.DocCategoryId;
+                dc.Docs = item.Category.Docs;
+                categories.Add(dc);
+            }
+
+            return View(categories.ToList());
+        }
+
+        [AuthorizeAttribute]
+        public ActionResult Details(int id)
+        {
+            var model = dc.Docs.First(x => x.DocId == id);
+            return View(model);
+        }
+
+        [AuthorizeAttribute]
+        public ActionResult Download(string path)
+        {
+            return RedirectToAction("Index");
+        }
+
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult Create()
+        {
+            if (Session["CommunityId"] == null)
+                return RedirectToAction("Index", "SelectCommunity", new { ReturnUrl = Request.RawUrl });
+
+            int communityId = Convert.ToInt32(Session["CommunityId"]);
+            ViewData["CommunityId"] = communityId;
+
+            DocumentNewViewData viewData = new DocumentNewViewData();
+            IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c=>c.Category).ToList();
+
+            IList<DocCategory> parentCateories = (IList<DocCategory>)cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            viewData.Categories = parentCateories;
+            CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
+            ViewData["DocCategoryId"] = cascadingSelectList;
+
+            viewData.Communities = (from c in dc.Communities
+                                    orderby c.Name
+                                    select c).ToList();
+
+            viewData.Document = new Doc();
+            return View(viewData);
+        }
+
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult CreateLegislativeDoc()
+        {
+            DocumentNewViewData viewData = new DocumentNewViewData();
+            viewData.Document = new Doc();
+            viewData.Categories = (from c in dc.DocCategories
+                                   orderby c.Category
+                                   select c).ToList();
+            return View(viewData);
+        }
+
+        [AcceptVerbs(HttpVerbs.Post)]
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult CreateLegislativeDoc(Doc documentToCreate, FormCollection collection)
+        {
+            try
+            {
+                Server.ScriptTimeout = 300;
+
+                int companyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]);
+
+                // 对于legislative doc来说，其communityId是固定不变的。可以指定为1
+                int communityId = 1;
+
+                foreach (string inputTagName in Request.Files)
+                {
+                    HttpPostedFileBase file = Request.Files[inputTagName];
+                    if (file.ContentLength > 0)
+                    {
+                        string fullHostDocFolderPathRelativeToBaseFolder = "Uploads\\" + companyId + "\\" + communityId + "\\Doc\\";
+                        string fullHostDocFolderPath = AppDomain.CurrentDomain.BaseDirectory + fullHostDocFolderPathRelativeToBaseFolder;
+                        if (!Directory.Exists(fullHostDocFolderPath))
+                            Directory.CreateDirectory(fullHostDocFolderPath);
+
+                        #region saving doc
+                        string fileName = Path.GetFileName(file.FileName);
+                        string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+                        string fileExtension = Path.GetExtension(file.FileName).ToLower();
+                        int successorIndex = 0;
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        {
+                            // if file exists, writing the successorIndex
+                            successorIndex++;
+                            fileName = Path.GetFileNameWithoutExtension(file.FileName) + successorIndex.ToString() + fileExtension;
+                        }
+
+                        fileName = FileHelper.ConvertToSafeFilename(fileName);
+
+                        savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+                        file.SaveAs(savingPath);
+                        #endregion
+                        documentToCreate.Size = file.ContentLength;
+                        documentToCreate.FullPath = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+                        documentToCreate.URLLink = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+
+                    }
+                }
+
+                documentToCreate.DocCategoryId = 1;
+                documentToCreate.ModifiedDate = System.DateTime.Now;
+
+                dc.Docs.InsertOnSubmit(documentToCreate);
+                dc.SubmitChanges();
+                if (collection["IsRedirectToView"].Equals("true"))
+                {
+                    return RedirectToAction("IndexOfLegislative");
+                }
+                else
+                {
+                    return Redirect(Request.RawUrl);
+                }
+            }
+            catch
+            {
+                FileInfo file = new FileInfo(documentToCreate.FullPath);
+                if (file.Exists)
+                    file.Delete();
+
+                return RedirectToAction("IndexOfLegislative");
+            }
+        }
+
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult EditLegislativeDoc(int? id)
+        {
+            DocumentNewViewData viewData = new DocumentNewViewData();
+            viewData.Document = dc.Docs.First(x => x.DocId == id);
+            viewData.Categories = (from c in dc.DocCategories
+                                   orderby c.Category
+                                   select c).ToList();
+
+            return View(viewData);
+        }
+
+        [AcceptVerbs(HttpVerbs.Post)]
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult EditLegislativeDoc(int id, FormCollection collection)
+        {
+            try
+            {
+                Server.ScriptTimeout = 300;
+
+                int companyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]);
+
+                // 对于legislative doc来说，其communityId是固定不变的。可以指定为1
+                int communityId = 1;
+
+                int docCategoryId = 1;
+
+                Doc documentToEdit = dc.Docs.First(x => x.DocId == id);
+
+                foreach (string inputTagName in Request.Files)
+                {
+                    HttpPostedFileBase file = Request.Files[inputTagName];
+                    if (file.ContentLength > 0)
+                    {
+                        #region deleting old
+                        FileInfo deletingFile = new FileInfo(documentToEdit.FullPath);
+                        if (deletingFile.Exists)
+                            deletingFile.Delete();
+                        #endregion
+
+                        #region saving new doc
+                        string fullHostDocFolderPathRelativeToBaseFolder = "Uploads\\" + companyId + "\\" + communityId + "\\Doc\\";
+                        string fullHostDocFolderPath = AppDomain.CurrentDomain.BaseDirectory + fullHostDocFolderPathRelativeToBaseFolder;
+                        if (!Directory.Exists(fullHostDocFolderPath))
+                            Directory.CreateDirectory(fullHostDocFolderPath);
+
+                        string fileName = Path.GetFileName(file.FileName);
+                        string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+                        string fileExtension = Path.GetExtension(file.FileName).ToLower();
+                        int successorIndex = 0;
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        {
+                            // if file exists, writing the successorIndex
+                            successorIndex++;
+                            fileName = Path.GetFileNameWithoutExtension(file.FileName) + successorIndex.ToString() + fileExtension;
+                        }
+
+                        fileName = FileHelper.ConvertToSafeFilename(fileName);
+
+                        savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+
+                        file.SaveAs(savingPath);
+                        #endregion
+
+                        documentToEdit.Size = file.ContentLength;
+                        documentToEdit.FullPath = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+                        documentToEdit.URLLink = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+                    }
+                }
+
+                documentToEdit.Desc = collection["Desc"];
+                documentToEdit.ModifiedDate = System.DateTime.Now;
+                documentToEdit.DocCategoryId = docCategoryId;
+
+                UpdateModel(documentToEdit);
+                dc.SubmitChanges();
+
+                //This means that the edit operation between View and Edit
+                if (collection["IsRedirectToView"].Equals("true"))
+                {
+                    return RedirectToAction("IndexOfLegislative");
+                }
+                else
+                {
+                    return Redirect(Request.RawUrl);
+                }
+            }
+            catch
+            {
+                return RedirectToAction("IndexOfLegislative");
+            }
+        }
+
+        [AcceptVerbs(HttpVerbs.Post)]
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult Create(Doc doc, FormCollection collection)
+        {
+            try
+            {
+                Server.ScriptTimeout = 300;
+
+                int companyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]);
+                int communityId = Convert.ToInt32(Session["CommunityId"]);
+
+                int docCategoryId = doc.DocCategoryId.HasValue ? Convert.ToInt32(doc.DocCategoryId) : Convert.ToInt32(collection["DocParentCategoryId"]);
+
+                if (ModelState.IsValid)
+                {
+                    foreach (string inputTagName in Request.Files)
+                    {
+                        HttpPostedFileBase file = Request.Files[inputTagName];
+                        if (file.ContentLength == 0)
+                        {
+                            continue;
+                        }
+                        string fullHostDocFolderPathRelativeToBaseFolder = "Uploads\\" + companyId + "\\" + communityId + "\\" + docCategoryId + "\\Doc\\";
+                        string fullHostDocFolderPath = AppDomain.CurrentDomain.BaseDirectory + fullHostDocFolderPathRelativeToBaseFolder;
+                        if (!Directory.Exists(fullHostDocFolderPath))
+                            Directory.CreateDirectory(fullHostDocFolderPath);
+
+                        #region saving doc
+                        string fileName = Path.GetFileName(file.FileName);
+                        string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+                        string fileExtension = Path.GetExtension(file.FileName).ToLower();
+                        int successorIndex = 0;
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        {
+                            // if file exists, writing the successorIndex
+                            successorIndex++;
+                            fileName = Path.GetFileNameWithoutExtension(file.FileName) + successorIndex.ToString() + fileExtension;
+                        }
+
+                        fileName = FileHelper.ConvertToSafeFilename(fileName);
+
+                        savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+                        file.SaveAs(savingPath);
+                        #endregion
+                        doc.Size = file.ContentLength;
+                        doc.FullPath = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+                        doc.URLLink = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+                    }
+                    doc.DocCategoryId = docCategoryId;
+                    doc.ModifiedDate = DateTime.Now;
+                    dc.Docs.InsertOnSubmit(doc);
+                    dc.SubmitChanges();
+
+                    CommunityDoc communityDoc = new CommunityDoc();
+                    communityDoc.DocId = doc.DocId;
+                    communityDoc.CommunityId = communityId;
+                    communityDoc.MeetingId = 1;
+                    dc.CommunityDocs.InsertOnSubmit(communityDoc);
+                    dc.SubmitChanges();
+
+                    if (collection["IsSaveNew"].Equals("true"))
+                    {
+                        return RedirectToAction("Create");
+                    }
+                    else
+                    {
+                        return RedirectToAction("Index");
+                    }
+                }
+                else
+                {
+                    DocumentNewViewData viewData = new DocumentNewViewData();
+                    IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+                    IList<DocCategory> parentCateories = (IList<DocCategory>)cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+                    viewData.Categories = parentCateories;
+                    CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
+                    ViewData["DocCategoryId"] = cascadingSelectList;
+                    viewData.Document = new Doc();
+                    return View(viewData);
+                }
+            }
+            catch
+            {
+                FileInfo deletingFile = new FileInfo(doc.FullPath);
+                if (deletingFile.Exists)
+                    deletingFile.Delete();
+
+                return RedirectToAction("Create");
+            }
+        }
+
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult Edit(int? id)
+        {
+            Doc doc = dc.Docs.First(x => x.DocId == id);
+
+            List<DocCategory> items = dc.DocCategories.Where(c => c.DocCategoryId != 1).ToList();
+            IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> parentCateories = (IList<DocCategory>)cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+
+            SelectList selectParentList = new SelectList(parentCateories, "DocCategoryId", "Category", doc.DocCategory.ParentDocCategoryId == 0 || doc.DocCategory.ParentDocCategoryId == null ? doc.DocCategory.DocCategoryId : doc.DocCategory.ParentDocCategoryId);
+
+            ViewData["ParentCategoryId"] = selectParentList;
+
+            CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
+            ViewData["DocCategoryId"] = cascadingSelectList;
+            CommunityDoc cDoc = dc.CommunityDocs.Single(x => x.DocId == doc.DocId);
+            ViewData["CommunityId"] = cDoc.CommunityId;
+            return View(doc);
+        }
+
+        [AcceptVerbs(HttpVerbs.Post)]
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult Edit(int id, FormCollection collection)
+        {
+            try
+            {
+                Server.ScriptTimeout = 300;
+
+                int companyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]);
+                int communityId = Convert.ToInt32(collection["CommunityId"]);
+
+                int docCategoryId = Convert.ToInt32(collection["DocCategoryId"]);
+                if (docCategoryId == 0)
+                    docCategoryId = Convert.ToInt32(collection["ParentCategoryId"]);
+
+                if (ModelState.IsValid)
+                {
+                    Doc docToEdit = dc.Docs.First(x => x.DocId == id);
+
+                    //Logic to update doc if modified.
+                    foreach (string inputTagName in Request.Files)
+                    {
+                        HttpPostedFileBase file = Request.Files[inputTagName];
+                        if (file.ContentLength == 0)
+                        {
+                            continue;
+                        }
+                        // If the document was updated, use the uploaded one and delete the old one
+                        #region deleting old
+                        FileInfo deletingFile = new FileInfo(docToEdit.FullPath);
+                        if (deletingFile.Exists)
+                            deletingFile.Delete();
+                        #endregion
+
+                        #region saving new doc
+                        string fullHostDocFolderPathRelativeToBaseFolder = "Uploads\\" + companyId + "\\" + communityId + "\\" + docCategoryId + "\\Doc\\";
+                        string fullHostDocFolderPath = AppDomain.CurrentDomain.BaseDirectory + fullHostDocFolderPathRelativeToBaseFolder;
+                        if (!Directory.Exists(fullHostDocFolderPath))
+                            Directory.CreateDirectory(fullHostDocFolderPath);
+
+                        string fileName = Path.GetFileName(file.FileName);
+                        string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+                        string fileExtension = Path.GetExtension(file.FileName).ToLower();
+                        int successorIndex = 0;
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        {
+                            // if file exists, writing the successorIndex
+                            successorIndex++;
+                            fileName = Path.GetFileNameWithoutExtension(file.FileName) + successorIndex.ToString() + fileExtension;
+                        }
+                        fileName = FileHelper.ConvertToSafeFilename(fileName);
+                        savingPath = Path.Combine(fullHostDocFolderPath, fileName);
+
+                        file.SaveAs(savingPath);
+                        #endregion
+
+                        docToEdit.Size = file.ContentLength;
+                        docToEdit.FullPath = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+                        docToEdit.URLLink = Url.Content(string.Concat("~/", fullHostDocFolderPathRelativeToBaseFolder.Replace('\\', '/'), fileName));
+
+                    }
+                    docToEdit.Desc = collection["Desc"];
+                    docToEdit.DocCategoryId = docCategoryId;
+
+                    UpdateModel(docToEdit);
+                    dc.SubmitChanges();
+
+                    //This means that the edit operation between View and Edit
+                    if (collection["IsRedirectToView"].Equals("true"))
+                    {
+                        return RedirectToAction("Index");
+                    }
+                    else
+                    {
+                        return Redirect(Request.RawUrl);
+                    }
+                }
+                else
+                {
+                    Doc doc = dc.Docs.First(x => x.DocId == id);
+
+                    List<DocCategory> items = dc.DocCategories.Where(c => c.DocCategoryId != 1).ToList();
+                    List<DocCategory> orderedItems = new List<DocCategory>();
+
+                    IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+
+                    foreach (DocCategory item in cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList())
+                    {
+                        orderedItems.Add(item);
+                        foreach (DocCategory childItem in cateories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
+                        {
+                            childItem.Category = "-- " + childItem.Category;
+                            orderedItems.Add(childItem);
+                        }
+                    }
+
+                    ViewData["DocCategoryId"] = new SelectList(orderedItems, "DocCategoryID", "Category", doc.DocCategoryId);
+                    CommunityDoc cDoc = dc.CommunityDocs.Single(x => x.DocId == doc.DocId);
+                    IList<Community> communities = dc.Communities.OrderBy(c => c.Name).ToList();
+                    ViewData["CommunityId"] = new SelectList(communities, "CommunityId", "Name", cDoc.CommunityId);
+                    return View(doc);
+                }
+            }
+            catch
+            {
+                return RedirectToAction("Index");
+            }
+        }
+
+        [AcceptVerbs(HttpVerbs.Post)]
+        [AuthorizeAttribute(Roles = "Administrators")]
+        public ActionResult Delete(int id)
+        {
+            try
+            {
+                Doc doc = dc.Docs.First(x => x.DocId == id);
+
+                FileInfo deletingFile = new FileInfo(doc.FullPath);
+                if (deletingFile.Exists)
+                    deletingFile.Delete();
+                dc.Docs.DeleteOnSubmit(doc);
+                dc.SubmitChanges();
+
+                return RedirectToAction("List", "Community");
+            }
+            catch
+            {
+                return RedirectToAction("List", "Community");
+            }
+        }
+
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [CompressFilter]
+        public ActionResult List(int categoryId)
+        {
+            try
+            {
+            if (Session["CommunityId"] == null)
+                return RedirectToAction("Index", "SelectCommunity", new { ReturnUrl = Request.RawUrl });
+
+            int communityId = Convert.ToInt32(Session["CommunityId"]);
+
+            Community c = dc.Communities.Single(x => x.CommunityId == communityId);
+
+            ViewData["CommunityName"] = c.Name;
+            ViewData["CommunityId"] = c.CommunityId;
+            ViewData["CurrentView"] = string.Format("Welcome to {0}", c.Name);
+
+            if (!string.IsNullOrEmpty(c.ImgUrl))
+            {
+                ViewData["CommunityImgUrl"] = string.Format("<img alt='' class='CommunityImage'  src='{0}' />", Url.Content(string.Concat("~/", c.ImgUrl)));
+            }
+            else
+            {
+                ViewData["CommunityImgUrl"] = string.Empty;
+            }
+
+
+            var comCateDocList = dc.CommunityDocs.Where(x => x.CommunityId == communityId).ToList();
+            IList<Doc> docs = new List<Doc>();
+            foreach (CommunityDoc cDoc in comCateDocList)
+            {
+                docs.Add(cDoc.Doc);
+            }
+
+            IQueryable<IGrouping<DocCategory, Doc>> query = from x in dc.Docs
+                                                            where (from y in dc.CommunityDocs
+                                                                   where y.CommunityId == communityId
+                                                                   select y.DocId).Contains(x.DocId)
+                                                            group x by x.DocCategory;
+
+            var result = query.Select(r => new { Category = r.Key, Docs = r });
+
+
+            IList<DocCategory> categories = new List<DocCategory>();
+
+            foreach (var item in result)
+            {
+                try
+                {
+                    DocCategory dc = new DocCategory();
+                    dc.Category = item.Category.Category;
+                    dc.DocCategoryId = item.Category.DocCategoryId;
+                    dc.ParentDocCategoryId = item.Category.ParentDocCategoryId;
+                    foreach (Doc aDoc in item.Docs)
+                    {
+                        dc.Docs.Add(aDoc);
+                    }
+                    categories.Add(dc);
+                }
+                catch
+                {
+
+                }
+            }
+            return View(categories.Where(x => x.DocCategoryId == categoryId || x.ParentDocCategoryId == categoryId).ToList());
+            }
+            catch
+            {
+                return View(new List<DocCategory>());
+            }
+        }
+
+        [AcceptVerbs(HttpVerbs.Post)]
+        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        public ActionResult ChangeStatus(int id)
+        {
+            Doc doc = dc.Docs.First(x => x.DocId == id);
+            doc.Active = !doc.Active;
+            dc.SubmitChanges();
+            return View();
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Net.Mail;
+
+namespace MVCWeb.Helpers
+{
+    public class FileHelper
+    {
+        /// <summary>
+        /// Converts a byte count to kilobytes with two decimals and group separators, e.g. 1536
+        /// gives "1.50"; null gives "0".
+        /// </summary>
+        public static string GetFileSize(double? size)
+        {
+            try
+            {
+                if (size.HasValue)
+                {
+                    return (size.Value / 1024).ToString("N2");
+                }
+                return "0";
+            }
+            catch
+            {
+                return string.Empty;
+            }
+            
+        }
+        /// <summary>
+        /// Replaces each listed character with an underscore, e.g. "a&amp;b?.pdf" becomes
+        /// "a_b_.pdf"; other characters, including backslash and spaces, pass through unchanged.
+        /// </summary>
+        public static string ConvertToSafeFilename(string filename)
+        {
+            filename = filename.Replace('"','_');
+            filename = filename.Replace('\'','_');
+            filename = filename.Replace('/', '_');
+            filename = filename.Replace('?', '_');
+            filename = filename.Replace('!', '_');
+            filename = filename.Replace('@', '_');
+            filename = filename.Replace('#', '_');
+            filename = filename.Replace('$', '_');
+            filename = filename.Replace('%', '_');
+            filename = filename.Replace('^', '_');
+            filename = filename.Replace('&', '_');
+            filename = filename.Replace('*', '_');
+
+            return filename;
+        }
+    }
+
+
+    public class MailHelper
+    {
+        /// <summary>
+        /// Sends an HTML message through the SmtpClient settings from configuration and returns
+        /// false on any failure instead of throwing.
+        /// </summary>
+        public static bool SendMail(string from, string to, string cc, string bcc, string subject,string msg,MailPriority priority)
+        {
+            try {
+                MailMessage _message = new MailMessage();
+                // cc and bcc must not be null; an empty string skips them, otherwise each
+                // semicolon-separated entry must be a valid address.
+                if (cc.Length>0)
+                {
+                    string[] ccEMails = cc.Split(';');
+                    foreach (string m in ccEMails)
+                    {
+                        _message.CC.Add(new MailAddress(m));
+                    }
+                }
+                if (bcc.Length > 0)
+                {
+                    string[] bccEMails = bcc.Split(';');
+                    foreach(string m in bccEMails)
+                    {
+                        _message.Bcc.Add(new MailAddress(m));
+                    }
+                }
+                _message.From = new MailAddress(from);
+                _message.To.Add(new MailAddress(to));
+                _message.Subject = subject;
+                _message.Body = msg;
+                _message.IsBodyHtml = true;
+                _message.Priority = priority;
+
+                SmtpClient client = new SmtpClient();
+                client.Send(_message);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+
+        }
+    }
+}
