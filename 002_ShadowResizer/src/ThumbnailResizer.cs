@@ -131,10 +131,9 @@ namespace ShadowResizer {
                         return "invalid height: " + ((strArray2.Length > 1) ? strArray2[1] : "");
                     }
                 } else if (lowerCase.StartsWith("-saveas=")) {      // path and filename to save new image as
-                    // The whole argument was lowercased first, so the save path arrives
-                    // lowercased, and a path holding '=' keeps only the part before its second
-                    // '='.
-                    strArray3 = lowerCase.Split(new char[] { '=' });
+                    // The path is taken from the argument as given, split only at the first
+                    // '=', so its case and any later '=' are kept.
+                    strArray3 = args[i].Split(new char[] { '=' }, 2);
                     if (strArray3.Length > 1)
                         saveAsPath = strArray3[1];
 

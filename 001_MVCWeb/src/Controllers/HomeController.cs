@@ -305,7 +305,7 @@ namespace MVCWeb.Controllers
             // picker can send the user back here.
             if (Session["CommunityId"] == null)
             {
-                return RedirectToAction("Index", "SelectCommunity", new { pageURL = this.Request.RawUrl });
+                return RedirectToAction("Index", "SelectCommunity", new { returnUrl = this.Request.RawUrl });
             }
             int communityId = Convert.ToInt32(Session["CommunityId"]);
             ViewData["CommunityId"] = communityId;
@@ -321,7 +321,7 @@ namespace MVCWeb.Controllers
         {
             if (Session["CommunityId"] == null)
             {
-                return RedirectToAction("Index", "SelectCommunity", new { pageURL = this.Request.RawUrl });
+                return RedirectToAction("Index", "SelectCommunity", new { returnUrl = this.Request.RawUrl });
             }
             int communityId = Convert.ToInt32(Session["CommunityId"]);
             ViewData["CommunityId"] = communityId;

@@ -3,14 +3,14 @@ using System.Web.Mvc;
 using System.Web.Security;
 using MvcMembership;
 using MvcMembership.ViewData;
+using MVCWeb.Controllers;
 
 namespace MvcMembership.Controllers
 {
 	/// <summary>
-	/// Requires the role "Administrator", which differs from "Administrators" used by the other
-	/// controllers.
+	/// Requires the Administrators role, as the other administration pages do.
 	/// </summary>
-	[Authorize(Roles="Administrator")]
+	[Authorize(Roles = AppRoles.Administrators)]
 	[HandleError]
 	public class MembershipAdministrationController : MembershipAdministrationController_Base
 	{
