@@ -1,6 +1,7 @@
 // Stand-in for SQL Server: an ADO.NET provider that LINQ to SQL's SqlProvider can drive, handing
 // every call on to SQLite (Mono.Data.Sqlite). It reports a SQL Server 2008 version and rewrites
-// only the T-SQL that SQLite cannot run: TOP (n), SCOPE_IDENTITY() and OUTER APPLY.
+// only the T-SQL that SQLite cannot run: TOP (n), the identity read after an insert and
+// OUTER APPLY.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -149,7 +150,7 @@ namespace Stubs.SqlServer
     /// </summary>
     public static class SqliteDialect
     {
-        private static readonly Regex ScopeIdentity = new Regex(@"CONVERT\(Int,\s*SCOPE_IDENTITY\(\)\)", RegexOptions.IgnoreCase);
+        private static readonly Regex ScopeIdentity = new Regex(@"\s*SELECT\s+CONVERT\(Int,\s*SCOPE_IDENTITY\(\)\)", RegexOptions.IgnoreCase);
         private static readonly Regex Top = new Regex(@"SELECT\s+TOP\s*\((\d+)\)\s*", RegexOptions.IgnoreCase);
         private static readonly Regex OuterApply = new Regex(@"OUTER APPLY\s*\(", RegexOptions.IgnoreCase);
         private static readonly Regex ApplyAlias = new Regex(@"^\s*AS\s+(\[\w+\])");
@@ -158,7 +159,7 @@ namespace Stubs.SqlServer
         public static string Rewrite(string sql)
         {
             if (string.IsNullOrEmpty(sql)) return sql;
-            sql = ScopeIdentity.Replace(sql, "last_insert_rowid()");
+            sql = ScopeIdentity.Replace(sql, ";\nSELECT last_insert_rowid()");
             sql = RewriteOuterApply(sql);
             return RewriteTop(sql);
         }

@@ -326,7 +326,7 @@ namespace MVCWeb.Controllers
                             continue;
                         }
 
-                        string dataDir = "Uploads\\Images\\Communities\\" + community.CommunityId + "\\";
+                        string dataDir = "Uploads/Images/Communities/" + community.CommunityId + "/";
                         string localPath = AppDomain.CurrentDomain.BaseDirectory + dataDir;
 
                         if (!Directory.Exists(localPath))
@@ -555,7 +555,7 @@ namespace MVCWeb.Controllers
                             continue;
                         }
 
-                        string dataDir = "Uploads\\Images\\Communities\\" + community.CommunityId + "\\";
+                        string dataDir = "Uploads/Images/Communities/" + community.CommunityId + "/";
                         string localPath = AppDomain.CurrentDomain.BaseDirectory + dataDir;
 
                         if (!Directory.Exists(localPath))

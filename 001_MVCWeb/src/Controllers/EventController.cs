@@ -59,7 +59,7 @@ namespace MVCWeb.Controllers
                     }
 
                     // image result
-                    string galleryFolderPath = "Gallery\\gallery\\";
+                    string galleryFolderPath = "Gallery/gallery/";
                     // the path of the folder - if it doesn't exist, create it
 
                     string folderPath = AppDomain.CurrentDomain.BaseDirectory + galleryFolderPath;
@@ -210,7 +210,7 @@ namespace MVCWeb.Controllers
                     }
 
                     // image result
-                    string galleryFolderPath = "Gallery\\gallery\\";
+                    string galleryFolderPath = "Gallery/gallery/";
                     // the path of the folder - if it doesn't exist, create it
 
                     string folderPath = AppDomain.CurrentDomain.BaseDirectory + galleryFolderPath;

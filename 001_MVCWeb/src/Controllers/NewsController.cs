@@ -80,7 +80,7 @@ namespace MVCWeb.Controllers
                     }
 
 
-                    string folderPath = AppDomain.CurrentDomain.BaseDirectory + @"Uploads\Images\News\";
+                    string folderPath = AppDomain.CurrentDomain.BaseDirectory + "Uploads/Images/News/";
 
                     if (!Directory.Exists(folderPath))
                     {
@@ -269,7 +269,7 @@ namespace MVCWeb.Controllers
                         oldFile.Delete();
                     }
 
-                    string folderPath = AppDomain.CurrentDomain.BaseDirectory + @"Uploads\Images\News\";
+                    string folderPath = AppDomain.CurrentDomain.BaseDirectory + "Uploads/Images/News/";
 
                     if (!Directory.Exists(folderPath))
                     {

@@ -61,7 +61,7 @@ namespace MVCWeb.Controllers
                     // vendor.
                     if (file.ContentLength == 0) { continue; }
 
-                    string fLocation = @"Uploads\Images\Vendors\";
+                    string fLocation = "Uploads/Images/Vendors/";
                     string absFolder = AppDomain.CurrentDomain.BaseDirectory + fLocation;
                     if (!Directory.Exists(absFolder))
                     {
@@ -170,7 +170,7 @@ namespace MVCWeb.Controllers
                     FileInfo deleteMe = new FileInfo(Server.MapPath("~/" + vendorToEdit.LogoUrl));
                     if (deleteMe.Exists) { deleteMe.Delete(); }
 
-                    string fLocation = @"Uploads\Images\Vendors\";
+                    string fLocation = "Uploads/Images/Vendors/";
                     string absFolder = AppDomain.CurrentDomain.BaseDirectory + fLocation;
                     if (!Directory.Exists(absFolder))
                     {

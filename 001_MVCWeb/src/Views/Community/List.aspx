@@ -1,0 +1,5 @@
+<%@ Page Language="C#" MasterPageFile="~/Views/Shared/Site.Master" Inherits="System.Web.Mvc.ViewPage<IEnumerable<DocCategory>>" %>
+<asp:Content ContentPlaceHolderID="MainContent" runat="server">
+<% Html.RenderPartial("CommunityPortal"); %>
+<% Html.RenderPartial("DocCategoryDocs", Model); %>
+</asp:Content>
