@@ -451,6 +451,7 @@ namespace MVCWeb.Controllers
             try
             {
                 community = dc.Communities.Single(c => c.CommunityId == id);
+                UpdateModel(community);
 
                 string newLoginId = collection["NewUserId"];
                 string newManagerId = collection["NewManagerId"];
@@ -628,7 +629,6 @@ namespace MVCWeb.Controllers
                         community.ImgUrl = Url.Content("~/" + dataDir.Replace('\\', '/') + fileName);
                     }
 
-                    UpdateModel(community);
                     dc.SubmitChanges();
 
                     if (collection["IsRedirectToView"].Equals("true"))

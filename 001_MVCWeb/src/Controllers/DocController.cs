@@ -155,7 +155,7 @@ namespace MVCWeb.Controllers
                         string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
                         string fileExtension = Path.GetExtension(file.FileName).ToLower();
                         int successorIndex = 0;
-                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, FileHelper.ConvertToSafeFilename(fileName))))
                         {
                             // if file exists, writing the successorIndex
                             successorIndex++;
@@ -248,7 +248,7 @@ namespace MVCWeb.Controllers
                         string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
                         string fileExtension = Path.GetExtension(file.FileName).ToLower();
                         int successorIndex = 0;
-                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, FileHelper.ConvertToSafeFilename(fileName))))
                         {
                             // if file exists, writing the successorIndex
                             successorIndex++;
@@ -323,7 +323,7 @@ namespace MVCWeb.Controllers
                         string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
                         string fileExtension = Path.GetExtension(file.FileName).ToLower();
                         int successorIndex = 0;
-                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, FileHelper.ConvertToSafeFilename(fileName))))
                         {
                             // if file exists, writing the successorIndex
                             successorIndex++;
@@ -446,7 +446,7 @@ namespace MVCWeb.Controllers
                         string savingPath = Path.Combine(fullHostDocFolderPath, fileName);
                         string fileExtension = Path.GetExtension(file.FileName).ToLower();
                         int successorIndex = 0;
-                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, fileName)))
+                        while (System.IO.File.Exists(Path.Combine(fullHostDocFolderPath, FileHelper.ConvertToSafeFilename(fileName))))
                         {
                             // if file exists, writing the successorIndex
                             successorIndex++;

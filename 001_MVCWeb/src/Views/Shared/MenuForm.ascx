@@ -1,8 +1,8 @@
 <%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl" %>
 <%  var vd = Model as MVCWeb.Models.ViewData.MenuNewViewData;
-    var m = vd != null ? vd.Menu : (Model as Menu ?? new Menu());
-    var parents = vd != null && vd.Parents != null ? vd.Parents : new List<Menu>();
-    var types = vd != null && vd.Types != null ? vd.Types : new List<Menu>();
+    var m = vd != null ? vd.Menu : (Model as MVCWeb.Models.Menu ?? new MVCWeb.Models.Menu());
+    var parents = vd != null && vd.Parents != null ? vd.Parents : new List<MVCWeb.Models.Menu>();
+    var types = vd != null && vd.Types != null ? vd.Types : new List<MVCWeb.Models.Menu>();
     var communityId = vd != null && vd.Community != null ? vd.Community.CommunityId : m.CommunityId; %>
 <% if (vd != null && vd.Community != null) { %><p>Community: <%= Html.Encode(vd.Community.Name) %></p><% } %>
 <form method="post" action="">

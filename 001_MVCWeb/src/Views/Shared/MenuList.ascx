@@ -1,4 +1,4 @@
-<%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl<IEnumerable<Menu>>" %>
+<%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl<IEnumerable<MVCWeb.Models.Menu>>" %>
 <p><%= Html.ActionLink("Create New", (string)ViewData["CreateAction"]) %></p>
 <table>
 <% foreach (var m in Model) { %>
