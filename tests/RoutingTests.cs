@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
-using System.Reflection;
+using System.IO;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -13,7 +12,7 @@ namespace Tests
 {
     public class RoutingTests
     {
-        private class Request : HttpRequestBase
+        public class Request : HttpRequestBase
         {
             private readonly string _path;
             public Request(string path) { _path = path; }
@@ -21,7 +20,7 @@ namespace Tests
             public override string PathInfo { get { return ""; } }
         }
 
-        private class Context : HttpContextBase
+        public class Context : HttpContextBase
         {
             private readonly HttpRequestBase _request;
             private readonly HttpResponseBase _response;
@@ -30,36 +29,47 @@ namespace Tests
             public override HttpResponseBase Response { get { return _response; } }
         }
 
-        private static RouteCollection Routes(string iisVersion)
+        // RegisterRoutes in an application domain whose configuration sets IISVersion.
+        public class RouteProbe : MarshalByRefObject
         {
-            var settings = ConfigurationManager.AppSettings;
-            typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false, null);
-            settings["IISVersion"] = iisVersion;
-            var routes = new RouteCollection();
-            MvcApplication.RegisterRoutes(routes);
-            settings["IISVersion"] = "7";
-            return routes;
+            private readonly RouteCollection _routes = new RouteCollection();
+
+            public RouteProbe()
+            {
+                MvcApplication.RegisterRoutes(_routes);
+            }
+
+            public int Count { get { return _routes.Count; } }
+
+            public string Match(string path)
+            {
+                RouteData data = _routes.GetRouteData(new Context(new Request(path), null));
+                return data == null ? null : data.Values["controller"] + "/" + data.Values["action"] + "/" + data.Values["id"];
+            }
         }
 
-        private static string Match(RouteCollection routes, string path)
+        private static RouteProbe Routes(string iisVersion)
         {
-            RouteData data = routes.GetRouteData(new Context(new Request(path), null));
-            return data == null ? null : data.Values["controller"] + "/" + data.Values["action"] + "/" + data.Values["id"];
+            string config = Path.Combine(Repo.TempDir(), "routes.config");
+            File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings><add key=\"IISVersion\" value=\"" + iisVersion + "\" /></appSettings></configuration>");
+            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config };
+            var domain = AppDomain.CreateDomain("IISVersion " + iisVersion, null, setup);
+            return (RouteProbe)domain.CreateInstanceAndUnwrap(typeof(RouteProbe).Assembly.FullName, typeof(RouteProbe).FullName);
         }
 
         [Fact]
         public void IisVersionChoosesTheRoutes()
         {
             var seven = Routes("7");
-            Assert.Equal("Doc/Edit/5", Match(seven, "~/Doc/Edit/5"));
-            Assert.Equal("Home/Index/", Match(seven, "~/"));
+            Assert.Equal("Doc/Edit/5", seven.Match("~/Doc/Edit/5"));
+            Assert.Equal("Home/Index/", seven.Match("~/"));
 
             var six = Routes("6");
-            Assert.Equal("Home/Index/", Match(six, "~/Home.aspx/Index"));
-            Assert.Equal("Home/Index/", Match(six, "~/"));
-            Assert.Null(Match(six, "~/Home/Index"));
+            Assert.Equal("Home/Index/", six.Match("~/Home.aspx/Index"));
+            Assert.Equal("Home/Index/", six.Match("~/"));
+            Assert.Null(six.Match("~/Home/Index"));
 
-            Assert.Empty(Routes("8"));
+            Assert.Equal(0, Routes("8").Count);
         }
 
         private class CachePolicy : HttpCachePolicyBase

@@ -1,0 +1,94 @@
+using System.Linq;
+using System.Net;
+using System.Text;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("site")]
+    public class DocTests
+    {
+        private readonly Site _site;
+
+        public DocTests(Site site)
+        {
+            _site = site;
+        }
+
+        private int Category(Browser admin, string name, int parent)
+        {
+            admin.Post("/DocCategory/Create", "Category", name, "Desc", "", "SortOrder", "1", "IsCommunityDoc", "true", "ParentDocCategoryId", parent == 0 ? "" : parent.ToString(),
+                "IsRoot", parent == 0 ? "true" : "false", "IsRedirectToView", "true");
+            using (var db = _site.Db()) return db.DocCategories.Single(c => c.Category == name).DocCategoryId;
+        }
+
+        private Page Upload(Browser admin, string name, int parent, int category, string content)
+        {
+            return admin.PostFiles("/Doc/Create", new[] { "Name", name, "Desc", "", "DocParentCategoryId", parent.ToString(), "DocCategoryId", category == 0 ? "" : category.ToString(),
+                "Active", "true", "IsSaveNew", "false" }, new[] { "File", "a&b?.txt" }, Encoding.UTF8.GetBytes(content));
+        }
+
+        private MVCWeb.Models.Doc Doc(string name)
+        {
+            using (var db = _site.Db()) return db.Docs.Single(d => d.Name == name);
+        }
+
+        [Fact]
+        public void CategoriesAreListedAsATree()
+        {
+            var admin = _site.Admin();
+            string root = _site.Unique("Finance"), child = _site.Unique("Budgets");
+            int rootId = Category(admin, root, 0);
+            Category(admin, child, rootId);
+            string index = admin.Get("/DocCategory").Body;
+            Assert.Contains("<td><b>" + root + "</b></td>", index);
+            Assert.Contains("<td>-- " + child + "</td>", index);
+            Assert.DoesNotContain("<b>Legislative Updates</b>", index);
+
+            admin.Post("/DocCategory/ChangeStatus/" + rootId);
+            using (var db = _site.Db()) Assert.True(db.DocCategories.Single(c => c.DocCategoryId == rootId).Active);
+        }
+
+        [Fact]
+        public void UploadedDocumentsAreStoredListedNumberedAndMoved()
+        {
+            var admin = _site.Admin();
+            int community = _site.CreateCommunity(admin, _site.Unique("Docs"), null, null);
+            admin.SelectCommunity(community);
+            int root = Category(admin, _site.Unique("Minutes"), 0), child = Category(admin, _site.Unique("Board"), root), other = Category(admin, _site.Unique("Other"), 0);
+            string first = _site.Unique("First"), second = _site.Unique("Second");
+
+            Assert.EndsWith("/Doc", Upload(admin, first, root, child, "first file").Location);
+            var doc = Doc(first);
+            Assert.EndsWith("/" + community + "/" + child + "/Doc/a_b_.txt", doc.URLLink);
+            Assert.Equal("first file", admin.Get(doc.URLLink).Body);
+            Assert.Equal(10, doc.Size);
+            Assert.Contains(first, admin.Get("/Doc/IndexCommunityDoc").Body);
+            Assert.Contains(first, admin.Get("/Doc/List?categoryId=" + root).Body);
+
+            Upload(admin, second, root, child, "second file");
+            Assert.EndsWith("/Doc/a_b_1.txt", Doc(second).URLLink);
+            Assert.Equal("first file", admin.Get(doc.URLLink).Body);
+
+            admin.PostFiles("/Doc/Edit/" + doc.DocId, new[] { "CommunityId", community.ToString(), "Name", first, "Desc", "moved", "ParentCategoryId", other.ToString(),
+                "DocCategoryId", other.ToString(), "Active", "true", "IsRedirectToView", "true" }, null, null);
+            Assert.Equal(other, Doc(first).DocCategoryId);
+            Assert.Contains(first, admin.Get("/Doc/List?categoryId=" + other).Body);
+
+            admin.Post("/Doc/ChangeStatus/" + doc.DocId);
+            Assert.False(Doc(first).Active);
+        }
+
+        [Fact]
+        public void LegislativeDocumentsShowOnTheirPages()
+        {
+            var admin = _site.Admin();
+            string name = _site.Unique("Law");
+            admin.PostFiles("/Doc/CreateLegislativeDoc", new[] { "Name", name, "Desc", "", "Active", "true", "IsRedirectToView", "true" },
+                new[] { "File", "law.txt" }, Encoding.UTF8.GetBytes("the law"));
+            Assert.Contains(name, admin.Get("/Doc/IndexOfLegislative").Body);
+            Assert.Contains(name, new Browser(_site).Get("/Home/LegislativeUpdates").Body);
+            Assert.Equal("the law", admin.Get(Doc(name).URLLink).Body);
+        }
+    }
+}

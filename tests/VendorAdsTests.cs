@@ -1,0 +1,89 @@
+using System.Linq;
+using System.Net;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("site")]
+    public class VendorAdsTests
+    {
+        private readonly Site _site;
+
+        public VendorAdsTests(Site site)
+        {
+            _site = site;
+        }
+
+        private int AdsId(Browser admin, string type)
+        {
+            admin.Post("/Ads/Create", "Type", type, "IsRedirectToView", "true");
+            using (var db = _site.Db()) return db.Ads.Single(a => a.Type == type).AdsId;
+        }
+
+        private int VendorId(Browser admin, string name, byte[] logo = null)
+        {
+            admin.PostFiles("/Vendor/Create", new[] { "VendorName", name, "IsRedirectToView", "true" }, logo == null ? null : new[] { "Logo", "logo.png" }, logo);
+            using (var db = _site.Db()) return db.Vendors.Single(v => v.VendorName == name).VendorId;
+        }
+
+        [Fact]
+        public void AdsAreCreatedAndEdited()
+        {
+            var admin = _site.Admin();
+            string type = _site.Unique("Banner");
+            int id = AdsId(admin, type);
+            Assert.Contains(type, admin.Get("/Ads").Body);
+            admin.Post("/Ads/Edit/" + id, "Type", type + "x", "IsRedirectToView", "true");
+            Assert.Contains(type + "x", admin.Get("/Ads").Body);
+        }
+
+        [Fact]
+        public void VendorLogoIsResizedTo160Wide()
+        {
+            var admin = _site.Admin();
+            int id = VendorId(admin, _site.Unique("Acme"), Repo.Png(400, 300));
+            using (var image = admin.Image(Html.ImageSource(admin.Get("/Vendor/Details/" + id).Body, "/Uploads/Images/Vendors/")))
+            {
+                Assert.Equal(160, image.Width);
+                Assert.Equal(120, image.Height);
+            }
+        }
+
+        [Fact]
+        public void VendorAdsAreLinkedToCommunities()
+        {
+            var admin = _site.Admin();
+            int vendor = VendorId(admin, _site.Unique("Shop")), ads = AdsId(admin, _site.Unique("Side"));
+            int oak = _site.CreateCommunity(admin, _site.Unique("AdOak"), null, null), elm = _site.CreateCommunity(admin, _site.Unique("AdElm"), null, null);
+            string[] setup = { "VendorId", vendor.ToString(), "AdsId", ads.ToString(), "CommunityList", oak + "," + elm, "Active", "true", "Started", "2026-01-01", "Ended", "", "IsRedirectToView", "true" };
+
+            Assert.Equal(HttpStatusCode.Found, admin.Post("/VendorCommunityAds/Setup", setup).Status);
+            using (var db = _site.Db()) Assert.Equal(2, db.VendorCommunityAds.Count(x => x.VendorId == vendor && x.AdsId == ads));
+            Assert.Contains("There are any setups is failed because it&#39;s exists", admin.Post("/VendorCommunityAds/Setup", setup).Body);
+
+            int other = AdsId(admin, _site.Unique("Top"));
+            admin.SelectCommunity(oak);
+            admin.Post("/VendorCommunityAds/Create", "VendorId", vendor.ToString(), "AdsId", other.ToString(), "Active", "true", "Started", "", "Ended", "", "IsRedirectToView", "true");
+            string keys = "vendorId=" + vendor + "&amp;communityId=" + oak + "&amp;adsId=" + other;
+            Assert.Contains(keys, admin.Get("/VendorCommunityAds").Body);
+            admin.Post("/VendorCommunityAds/Delete?" + keys.Replace("&amp;", "&"));
+            Assert.DoesNotContain(keys, admin.Get("/VendorCommunityAds").Body);
+        }
+
+        [Fact]
+        public void MembershipAdministrationGrantsAndTakesAwayARole()
+        {
+            var admin = _site.Admin();
+            string name = _site.Unique("pm");
+            var user = new Browser(_site);
+            user.Post("/Account/Register", "userName", name, "email", name + "@example.com", "password", "secret9", "confirmPassword", "secret9");
+            Assert.Equal(HttpStatusCode.Found, user.Get("/News/LeisureLifeNewsIndex").Status);
+            Assert.Contains(name + "@example.com", admin.Get("/MembershipAdministration").Body);
+
+            admin.Post("/MembershipAdministration/AddToRole", "userName", name, "role", "PropertyManagers");
+            Assert.Equal(HttpStatusCode.OK, user.Get("/News/LeisureLifeNewsIndex").Status);
+            admin.Post("/MembershipAdministration/RemoveFromRole", "userName", name, "role", "PropertyManagers");
+            Assert.Equal(HttpStatusCode.Found, user.Get("/News/LeisureLifeNewsIndex").Status);
+        }
+    }
+}
