@@ -42,28 +42,31 @@ namespace Stubs.Membership
             }
         }
 
-        // Runs change on the users and roles read from the file, then writes them back.
+        // Runs change on the users and roles read from the file, then writes them back if it changed
+        // any.
         internal static T Use<T>(string path, Func<List<UserRecord>, List<string[]>, T> change)
         {
             lock (Sync)
             {
                 List<UserRecord> users = new List<UserRecord>();
                 List<string[]> roles = new List<string[]>();
-                if (File.Exists(path))
+                string[] lines = File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+                foreach (string line in lines)
                 {
-                    foreach (string line in File.ReadAllLines(path))
-                    {
-                        string[] f = line.Split('\t');
-                        if (f[0] == "user" && f.Length >= 6)
-                            users.Add(new UserRecord { Name = f[1], PasswordHash = f[2], Email = f[3], Key = new Guid(f[4]), Locked = f[5] == "1" });
-                        else if (f[0] == "role" && f.Length >= 3)
-                            roles.Add(new[] { f[1], f[2] });
-                    }
+                    string[] f = line.Split('\t');
+                    if (f[0] == "user" && f.Length >= 6)
+                        users.Add(new UserRecord { Name = f[1], PasswordHash = f[2], Email = f[3], Key = new Guid(f[4]), Locked = f[5] == "1" });
+                    else if (f[0] == "role" && f.Length >= 3)
+                        roles.Add(new[] { f[1], f[2] });
                 }
                 T result = change(users, roles);
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                File.WriteAllLines(path, users.Select(u => string.Join("\t", "user", u.Name, u.PasswordHash, u.Email ?? "", u.Key.ToString(), u.Locked ? "1" : "0"))
-                    .Concat(roles.Select(r => string.Join("\t", "role", r[0], r[1]))).ToArray());
+                string[] changed = users.Select(u => string.Join("\t", "user", u.Name, u.PasswordHash, u.Email ?? "", u.Key.ToString(), u.Locked ? "1" : "0"))
+                    .Concat(roles.Select(r => string.Join("\t", "role", r[0], r[1]))).ToArray();
+                if (!changed.SequenceEqual(lines))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    File.WriteAllLines(path, changed);
+                }
                 return result;
             }
         }
