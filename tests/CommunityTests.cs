@@ -66,7 +66,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EditResetsTheOwnersPasswordAndChangeStatusFlipsActive()
+        public void EditTakesTheFieldsAPasswordAndANewOwnerAndChangeStatusFlipsActive()
         {
             var admin = _site.Admin();
             string owner = _site.Unique("pw");
@@ -78,6 +78,13 @@ namespace Tests
                 "NewUserId", "", "NewUserPassword", "changed1", "NewManagerId", "", "NewManagerPassword", "", "IsRedirectToView", "true" }, null, null).Status);
             Assert.Equal(HttpStatusCode.OK, new Browser(_site).LogOn(owner, "secret1").Status);
             Assert.Equal(HttpStatusCode.Found, new Browser(_site).LogOn(owner, "changed1").Status);
+
+            string successor = _site.Unique("next");
+            admin.PostFiles("/Community/Edit/" + id, new[] { "Name", "Renamed", "CompanyId", "1", "UserId", ownerId.ToString(), "ManagerId", "",
+                "NewUserId", successor, "NewUserPassword", "secret1", "NewManagerId", "", "NewManagerPassword", "", "IsRedirectToView", "true" }, null, null);
+            var next = new Browser(_site);
+            next.LogOn(successor, "secret1");
+            Assert.Contains("Welcome to Renamed", next.Get("/Community/Category").Body);
 
             admin.Post("/Community/ChangeStatus/" + id);
             using (var db = _site.Db())
