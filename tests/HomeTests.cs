@@ -59,9 +59,9 @@ namespace Tests
         {
             var admin = _site.Admin();
             admin.SelectCommunity(_site.CreateCommunity(admin, _site.Unique("Clear"), null, null));
-            Assert.Equal(HttpStatusCode.OK, admin.Get("/News").Status);
+            Assert.Equal(HttpStatusCode.OK, admin.Get("/Home/UpdateHomeOwnerInforManager").Status);
             admin.Get("/Home/ClearCache");
-            Assert.Contains("/SelectCommunity", admin.Get("/News").Location);
+            Assert.Contains("/SelectCommunity?returnUrl=%2FHome%2FUpdateHomeOwnerInforManager", admin.Get("/Home/UpdateHomeOwnerInforManager").Location);
         }
 
         [Fact]
