@@ -171,14 +171,15 @@ namespace Stubs.SqlServer
             Match m;
             while ((m = OuterApply.Match(sql)).Success)
             {
-                int open = m.Index + m.Length - 1;
-                int close = MatchingParenthesis(sql, open);
-                string inner = sql.Substring(open + 1, close - open - 1);
+                int open = m.Index + m.Length;
+                int close = ClosingParenthesis(sql, open);
+                if (close < 0) throw new NotSupportedException("Unbalanced parentheses: " + sql);
+                string inner = sql.Substring(open, close - open);
                 Match alias = ApplyAlias.Match(sql.Substring(close + 1));
                 Match top = Top.Match(inner);
                 int from = IndexAtDepthZero(inner, " FROM ", top.Index + top.Length);
-                Match source = FromSource.Match(inner.Substring(from + 6).Trim());
-                if (!alias.Success || !top.Success || top.Index != inner.IndexOf("SELECT", StringComparison.OrdinalIgnoreCase) || from < 0 || !source.Success || top.Groups[1].Value != "1")
+                Match source = from < 0 ? Match.Empty : FromSource.Match(inner.Substring(from + 6).Trim());
+                if (!alias.Success || !top.Success || top.Index != inner.IndexOf("SELECT", StringComparison.OrdinalIgnoreCase) || !source.Success || top.Groups[1].Value != "1")
                 {
                     throw new NotSupportedException("OUTER APPLY form not handled by the SQLite stand-in: " + inner);
                 }
@@ -198,14 +199,16 @@ namespace Stubs.SqlServer
             Match m;
             while ((m = Top.Match(sql)).Success)
             {
-                int end = EndOfSelect(sql, m.Index + m.Length);
+                int end = ClosingParenthesis(sql, m.Index + m.Length);
+                if (end < 0) end = sql.TrimEnd().Length;
                 sql = sql.Substring(0, end) + " LIMIT " + m.Groups[1].Value + sql.Substring(end);
                 sql = sql.Substring(0, m.Index) + "SELECT " + sql.Substring(m.Index + m.Length);
             }
             return sql;
         }
 
-        private static int EndOfSelect(string sql, int start)
+        // The index of the ')' that closes the parenthesis open at start, or -1 when none does.
+        private static int ClosingParenthesis(string sql, int start)
         {
             int depth = 0;
             for (int i = start; i < sql.Length; i++)
@@ -215,20 +218,7 @@ namespace Stubs.SqlServer
                 if (sql[i] == '(') depth++;
                 else if (sql[i] == ')' && depth-- == 0) return i;
             }
-            return sql.TrimEnd().Length;
-        }
-
-        private static int MatchingParenthesis(string sql, int open)
-        {
-            int depth = 0;
-            for (int i = open; i < sql.Length; i++)
-            {
-                i = SkipQuoted(sql, i);
-                if (i >= sql.Length) break;
-                if (sql[i] == '(') depth++;
-                else if (sql[i] == ')' && --depth == 0) return i;
-            }
-            throw new NotSupportedException("Unbalanced parentheses: " + sql);
+            return -1;
         }
 
         private static int IndexAtDepthZero(string sql, string token, int start)
