@@ -70,12 +70,20 @@ namespace Tests
         {
             var admin = _site.Admin();
             string owner = _site.Unique("pw");
-            int id = _site.CreateCommunity(admin, _site.Unique("Reset"), owner, null);
+            int id = _site.CreateCommunity(admin, _site.Unique("Reset"), owner, null, Repo.Png(300, 300));
             int? ownerId;
-            using (var db = _site.Db()) ownerId = db.Communities.Single(c => c.CommunityId == id).UserId;
+            string image;
+            using (var db = _site.Db())
+            {
+                var community = db.Communities.Single(c => c.CommunityId == id);
+                ownerId = community.UserId;
+                image = community.ImgUrl;
+            }
 
+            // A browser posts the file field empty when no new image is chosen.
             Assert.Equal(HttpStatusCode.Found, admin.PostFiles("/Community/Edit/" + id, new[] { "Name", "Renamed", "CompanyId", "1", "UserId", ownerId.ToString(), "ManagerId", "",
-                "NewUserId", "", "NewUserPassword", "changed1", "NewManagerId", "", "NewManagerPassword", "", "IsRedirectToView", "true" }, null, null).Status);
+                "NewUserId", "", "NewUserPassword", "changed1", "NewManagerId", "", "NewManagerPassword", "", "IsRedirectToView", "true" }, new[] { "Image", "" }, new byte[0]).Status);
+            Assert.Equal(HttpStatusCode.OK, admin.Get(image).Status);
             Assert.Equal(HttpStatusCode.OK, new Browser(_site).LogOn(owner, "secret1").Status);
             Assert.Equal(HttpStatusCode.Found, new Browser(_site).LogOn(owner, "changed1").Status);
 
@@ -120,6 +128,8 @@ namespace Tests
             var browser = new Browser(_site);
             browser.LogOn(owner, "secret1");
             Assert.Contains(contacts, browser.Get("/Community/CommunityContacts").Body);
+            Assert.EndsWith("/Community/List?categoryId=2", browser.Get("/Community/Ref/" + id).Location);
+            Assert.Contains("href=\"/Community/AdminCategory/" + id + "\"", admin.Get("/Community/Home/" + id).Body);
             string list = browser.Get("/Community/List?categoryId=" + categoryId).Body;
             Assert.Contains("<a href=\"/Uploads/bylaws.pdf\">Bylaws", list);
             Assert.Contains("(2.00 KB)", list);

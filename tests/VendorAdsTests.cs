@@ -53,17 +53,23 @@ namespace Tests
         public void VendorAdsAreLinkedToCommunities()
         {
             var admin = _site.Admin();
-            int vendor = VendorId(admin, _site.Unique("Shop")), ads = AdsId(admin, _site.Unique("Side"));
-            int oak = _site.CreateCommunity(admin, _site.Unique("AdOak"), null, null), elm = _site.CreateCommunity(admin, _site.Unique("AdElm"), null, null);
+            string vendorName = _site.Unique("Shop"), side = _site.Unique("Side"), top = _site.Unique("Top"), elmOwner = _site.Unique("elm");
+            int vendor = VendorId(admin, vendorName), ads = AdsId(admin, side);
+            int oak = _site.CreateCommunity(admin, _site.Unique("AdOak"), null, null), elm = _site.CreateCommunity(admin, _site.Unique("AdElm"), elmOwner, null);
             string[] setup = { "VendorId", vendor.ToString(), "AdsId", ads.ToString(), "CommunityList", oak + "," + elm, "Active", "true", "Started", "2026-01-01", "Ended", "", "IsRedirectToView", "true" };
 
             Assert.Equal(HttpStatusCode.Found, admin.Post("/VendorCommunityAds/Setup", setup).Status);
             using (var db = _site.Db()) Assert.Equal(2, db.VendorCommunityAds.Count(x => x.VendorId == vendor && x.AdsId == ads));
             Assert.Contains("There are any setups is failed because it&#39;s exists", admin.Post("/VendorCommunityAds/Setup", setup).Body);
 
-            int other = AdsId(admin, _site.Unique("Top"));
+            int other = AdsId(admin, top);
             admin.SelectCommunity(oak);
             admin.Post("/VendorCommunityAds/Create", "VendorId", vendor.ToString(), "AdsId", other.ToString(), "Active", "true", "Started", "", "Ended", "", "IsRedirectToView", "true");
+            var owner = new Browser(_site);
+            owner.LogOn(elmOwner, "secret1");
+            string preferred = owner.Get("/Community/CommunityVendor").Body;
+            Assert.Contains(side + ": " + vendorName, preferred);
+            Assert.DoesNotContain(top, preferred);
             string keys = "vendorId=" + vendor + "&amp;communityId=" + oak + "&amp;adsId=" + other;
             Assert.Contains(keys, admin.Get("/VendorCommunityAds").Body);
             admin.Post("/VendorCommunityAds/Delete?" + keys.Replace("&amp;", "&"));

@@ -543,18 +543,18 @@ namespace MVCWeb.Controllers
 
                     foreach (string inputTagName in Request.Files)
                     {
-						FileInfo fileToDelete = new FileInfo(Server.MapPath("~/" + community.ImgUrl));
-						if (fileToDelete.Exists)
-						{
-							fileToDelete.Delete();
-						}
-
                         var file = Request.Files[inputTagName];
 
                         if (file.ContentLength == 0)
                         {
                             continue;
                         }
+
+						FileInfo fileToDelete = new FileInfo(Server.MapPath("~/" + community.ImgUrl));
+						if (fileToDelete.Exists)
+						{
+							fileToDelete.Delete();
+						}
 
                         string dataDir = "Uploads/Images/Communities/" + community.CommunityId + "/";
                         string localPath = AppDomain.CurrentDomain.BaseDirectory + dataDir;
@@ -716,19 +716,19 @@ namespace MVCWeb.Controllers
         [Authorize]
         public ActionResult Ref(int id)
         {
-            return RedirectToAction("List", "Community", new { id = 2 });
+            return RedirectToAction("List", "Community", new { categoryId = 2 });
         }
 
         [Authorize]
         public ActionResult Event(int id)
         {
-            return RedirectToAction("List", "Community", new { id = 3 });
+            return RedirectToAction("List", "Community", new { categoryId = 3 });
         }
 
         [Authorize]
         public ActionResult Staff(int id)
         {
-            return RedirectToAction("List", "Community", new { id = 4 });
+            return RedirectToAction("List", "Community", new { categoryId = 4 });
         }
 
 

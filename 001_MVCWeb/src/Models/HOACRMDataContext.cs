@@ -258,6 +258,8 @@ namespace MVCWeb.Models
     [Table(Name = "VendorCommunityAds")]
     public partial class VendorCommunityAds
     {
+        private EntityRef<Vendor> _Vendor;
+
         [Column(IsPrimaryKey = true)]
         public int VendorId { get; set; }
         [Column(IsPrimaryKey = true)]
@@ -270,6 +272,12 @@ namespace MVCWeb.Models
         public DateTime? Started { get; set; }
         [Column]
         public DateTime? Ended { get; set; }
+        [Association(Storage = "_Vendor", ThisKey = "VendorId", OtherKey = "VendorId", IsForeignKey = true)]
+        public Vendor Vendor
+        {
+            get { return _Vendor.Entity; }
+            set { _Vendor.Entity = value; }
+        }
     }
 
     [Table(Name = "Vendor")]

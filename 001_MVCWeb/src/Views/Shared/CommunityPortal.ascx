@@ -1,7 +1,7 @@
 <%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl" %>
 <div><%= ViewData["CommunityImgUrl"] %></div>
 <div id="portal">
-    <%= Html.ActionLink("Welcome", "Category", "Community") %> | <%= Html.ActionLink("Documents", "AdminCategory", "Community") %> |
+    <%= Html.ActionLink("Welcome", "Category", "Community") %> | <%= Html.ActionLink("Documents", "AdminCategory", "Community", new { id = ViewData["CommunityId"] }, null) %> |
     <%= Html.ActionLink("Preferred Vendors", "CommunityVendor", "Community") %> | <%= Html.ActionLink("News", "CommunityNews", "Community") %> |
     <%= Html.ActionLink("Contacts", "CommunityContacts", "Community") %> | <%= Html.ActionLink("Events", "EventList", "Event") %> |
     <%= Html.ActionLink("Comming Event", "CommingEvent", "Community") %> | <%= Html.ActionLink("Architecture Design", "ArchitectureDesign", "Community") %>
