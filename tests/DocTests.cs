@@ -39,7 +39,8 @@ namespace Tests
             var admin = _site.Admin();
             string root = _site.Unique("Finance"), child = _site.Unique("Budgets");
             int rootId = Category(admin, root, 0);
-            Category(admin, child, rootId);
+            int childId = Category(admin, child, rootId);
+            Assert.Contains("name=\"Category\" type=\"text\" value=\"" + child + "\"", admin.Get("/DocCategory/Edit/" + childId).Body);
             string index = admin.Get("/DocCategory").Body;
             Assert.Contains("<td><b>" + root + "</b></td>", index);
             Assert.Contains("<td>-- " + child + "</td>", index);
@@ -69,6 +70,8 @@ namespace Tests
             Upload(admin, second, root, child, "second file");
             Assert.EndsWith("/Doc/a_b_1.txt", Doc(second).URLLink);
             Assert.Equal("first file", admin.Get(doc.URLLink).Body);
+            admin.Post("/Doc/Delete/" + Doc(second).DocId);
+            Assert.Equal(HttpStatusCode.NotFound, admin.Get(doc.URLLink.Replace("a_b_.txt", "a_b_1.txt")).Status);
 
             admin.PostFiles("/Doc/Edit/" + doc.DocId, new[] { "CommunityId", community.ToString(), "Name", first, "Desc", "moved", "ParentCategoryId", other.ToString(),
                 "DocCategoryId", other.ToString(), "Active", "true", "IsRedirectToView", "true" }, null, null);

@@ -75,6 +75,10 @@ namespace Tests
                 Assert.Contains("Event Name : " + name, mail());
             }
             using (var db = _site.Db()) Assert.Equal(2, db.EventAttendants.Count(a => a.EventId == EventId(name)));
+
+            // A list box with nobody selected posts no AttenderUsers field.
+            Assert.Equal(HttpStatusCode.Found, admin.Post("/Event/EventAttendant/" + EventId(name), "IsRedirectToView", "true").Status);
+            using (var db = _site.Db()) Assert.Equal(0, db.EventAttendants.Count(a => a.EventId == EventId(name)));
         }
 
         [Fact]
@@ -89,11 +93,14 @@ namespace Tests
 
             string gallery = new Browser(_site).Get("/Event/Gallery/" + id).Body;
             Assert.Contains("Fun", gallery);
-            using (var image = admin.Image(Html.ImageSource(gallery, "/Gallery/gallery/")))
+            string picture = Html.ImageSource(gallery, "/Gallery/gallery/");
+            using (var image = admin.Image(picture))
             {
                 Assert.Equal(500, image.Width);
                 Assert.Equal(400, image.Height);
             }
+            using (var db = _site.Db()) admin.Post("/Event/DeletePicture/" + db.EventPictureGalleries.Single(g => g.EventId == id).GalleryId);
+            Assert.Equal(HttpStatusCode.NotFound, admin.Get(picture).Status);
         }
 
         [Fact]
@@ -117,6 +124,7 @@ namespace Tests
             string print = new Browser(_site).Get("/News/Print/" + id).Body;
             Assert.Contains(encoded, print);
             Assert.DoesNotContain("id=\"menu\"", print);
+            Assert.DoesNotContain("name=\"Active\"", admin.Get("/News/Edit/" + id).Body);
 
             admin.Post("/News/ChangeStatus/" + id);
             using (var db = _site.Db()) Assert.False(db.News.Single(n => n.NewsId == id).Active);

@@ -23,7 +23,9 @@ namespace Tests
             Assert.Contains("<h2>About MelveTor</h2>", visitor.Get("/Home/About").Body);
             Assert.Contains("<h2>FAQ's</h2>", visitor.Get("/Home/FAQs").Body);
             Assert.Contains("/Account/LogOn", visitor.Get("/Home/Client").Body);
-            Assert.Contains("Welcome.jpg", visitor.Get("/").Body);
+            string home = visitor.Get("/").Body;
+            Assert.Contains("Welcome.jpg", home);
+            Assert.Contains("<title>Home Page - MelveTor Management</title>", home);
             Assert.Equal(HttpStatusCode.OK, visitor.Get("/Images/Welcome.jpg").Status);
         }
 

@@ -64,7 +64,10 @@ namespace Tests
 
             int other = AdsId(admin, top);
             admin.SelectCommunity(oak);
-            admin.Post("/VendorCommunityAds/Create", "VendorId", vendor.ToString(), "AdsId", other.ToString(), "Active", "true", "Started", "", "Ended", "", "IsRedirectToView", "true");
+            Assert.Contains("name=\"CommunityId\" value=\"" + oak + "\"", admin.Get("/VendorCommunityAds/Create").Body);
+            string[] create = { "CommunityId", oak.ToString(), "VendorId", vendor.ToString(), "AdsId", other.ToString(), "Active", "true", "Started", "", "Ended", "", "IsRedirectToView", "true" };
+            admin.Post("/VendorCommunityAds/Create", create);
+            Assert.Contains("This setup is failed because it&#39;s exists", admin.Post("/VendorCommunityAds/Create", create).Body);
             var owner = new Browser(_site);
             owner.LogOn(elmOwner, "secret1");
             string preferred = owner.Get("/Community/CommunityVendor").Body;

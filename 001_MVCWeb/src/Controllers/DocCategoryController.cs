@@ -175,8 +175,7 @@ namespace MVCWeb.Controllers
                 indentedCategories.Add(item);
                 foreach (DocCategory category in rootCategories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                 {
-                    category.Category = "-- " + category.Category;
-                    indentedCategories.Add(category);
+                    indentedCategories.Add(new DocCategory { DocCategoryId = category.DocCategoryId, Category = "-- " + category.Category });
                 }
             }
 
@@ -217,8 +216,8 @@ namespace MVCWeb.Controllers
                     category.ParentDocCategoryId = 0;
                 }
 
-                // Only this category has been changed at this point. The list-building with
-                // renamed entities happens only in the catch.
+                // Only this category has been changed at this point. The list-building happens
+                // only in the catch.
                 dc.SubmitChanges();
 
                 return RedirectToAction("Index");
@@ -234,8 +233,7 @@ namespace MVCWeb.Controllers
                     indentedCategories.Add(item);
                     foreach (DocCategory c in rootCategories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                     {
-                        c.Category = "-- " + c.Category;
-                        indentedCategories.Add(c);
+                        indentedCategories.Add(new DocCategory { DocCategoryId = c.DocCategoryId, Category = "-- " + c.Category });
                     }
                 }
 

@@ -190,7 +190,7 @@ namespace MVCWeb.Controllers
             }
             catch
             {
-                FileInfo file = new FileInfo(documentToCreate.FullPath);
+                FileInfo file = new FileInfo(Server.MapPath(documentToCreate.FullPath));
                 if (file.Exists)
                     file.Delete();
 
@@ -233,7 +233,7 @@ namespace MVCWeb.Controllers
                     if (file.ContentLength > 0)
                     {
                         #region deleting old
-                        FileInfo deletingFile = new FileInfo(documentToEdit.FullPath);
+                        FileInfo deletingFile = new FileInfo(Server.MapPath(documentToEdit.FullPath));
                         if (deletingFile.Exists)
                             deletingFile.Delete();
                         #endregion
@@ -374,7 +374,7 @@ namespace MVCWeb.Controllers
             }
             catch
             {
-                FileInfo deletingFile = new FileInfo(doc.FullPath);
+                FileInfo deletingFile = new FileInfo(Server.MapPath(doc.FullPath));
                 if (deletingFile.Exists)
                     deletingFile.Delete();
 
@@ -431,7 +431,7 @@ namespace MVCWeb.Controllers
                         }
                         // If the document was updated, use the uploaded one and delete the old one
                         #region deleting old
-                        FileInfo deletingFile = new FileInfo(docToEdit.FullPath);
+                        FileInfo deletingFile = new FileInfo(Server.MapPath(docToEdit.FullPath));
                         if (deletingFile.Exists)
                             deletingFile.Delete();
                         #endregion
@@ -519,7 +519,7 @@ namespace MVCWeb.Controllers
             {
                 Doc doc = dc.Docs.First(x => x.DocId == id);
 
-                FileInfo deletingFile = new FileInfo(doc.FullPath);
+                FileInfo deletingFile = new FileInfo(Server.MapPath(doc.FullPath));
                 if (deletingFile.Exists)
                     deletingFile.Delete();
                 dc.Docs.DeleteOnSubmit(doc);

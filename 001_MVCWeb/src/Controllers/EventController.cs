@@ -226,7 +226,7 @@ namespace MVCWeb.Controllers
 
 
                     //==> DELETE OLD IMAGE<==
-                    System.IO.FileInfo oldImage = new System.IO.FileInfo(entityEdit.ImagePath);
+                    System.IO.FileInfo oldImage = new System.IO.FileInfo(Server.MapPath(entityEdit.ImagePath));
                     if (oldImage.Exists)
                     {
                         oldImage.Delete();
@@ -350,7 +350,7 @@ namespace MVCWeb.Controllers
             EventPictureGallery entity = dc.EventPictureGalleries.First(x => x.GalleryId == id);
 
             //==> DELETE OLD IMAGE<==
-            System.IO.FileInfo oldImage = new System.IO.FileInfo(entity.ImagePath);
+            System.IO.FileInfo oldImage = new System.IO.FileInfo(Server.MapPath(entity.ImagePath));
             if (oldImage.Exists)
             {
                 oldImage.Delete();
@@ -558,7 +558,7 @@ namespace MVCWeb.Controllers
             try
             {
                 //=== DELTET AllEVENT ATTENDENCE by ID ===
-                string[] array = collection["AttenderUsers"].Split(',');
+                string[] array = collection["AttenderUsers"] == null ? null : collection["AttenderUsers"].Split(',');
                 IList<EventAttendant> entities = dc.EventAttendants.Where(x => x.EventId == id).ToList();
                 if (entities != null)
                 {

@@ -6,7 +6,7 @@
     <p>Title: <%= Html.TextBox("Title", HttpUtility.HtmlDecode(n.Title)) %></p>
     <p>Sub title: <%= Html.TextBox("SubTitle", HttpUtility.HtmlDecode(n.SubTitle)) %></p>
     <p>Description: <%= Html.TextArea("Description", HttpUtility.HtmlDecode(n.Description), 10, 80, null) %></p>
-    <p><%= Html.CheckBox("Active", n.Active) %> Active</p>
+    <% if (n.NewsId == 0) { %><p><%= Html.CheckBox("Active", n.Active) %> Active</p><% } %>
     <p>Image: <input type="file" name="Image" /></p>
     <button type="submit" name="IsRedirectToView" value="true">Save</button>
     <button type="submit" name="IsRedirectToView" value="false">Save and stay</button>

@@ -4,6 +4,7 @@
 <form method="post" action="">
     <input type="hidden" name="vId" value="<%= x.VendorId %>" />
     <input type="hidden" name="aId" value="<%= x.AdsId %>" />
+    <input type="hidden" name="CommunityId" value="<%= Session["CommunityId"] %>" />
     <p>Vendor: <%= Html.DropDownList("VendorId", new SelectList(Model.VendorList, "VendorId", "VendorName", x.VendorId)) %></p>
     <p>Ad: <%= Html.DropDownList("AdsId", new SelectList(Model.AdsList, "AdsId", "Type", x.AdsId)) %></p>
     <% if ((bool?)ViewData["Setup"] == true) { %><p>Communities (ids, comma separated): <%= Html.TextBox("CommunityList") %></p><% } %>
