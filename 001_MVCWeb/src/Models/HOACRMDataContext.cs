@@ -113,7 +113,8 @@ namespace MVCWeb.Models
         public int AdsId { get; set; }
         [Column]
         public string Type { get; set; }
-        [Association(Storage = "_VendorCommunityAds", ThisKey = "AdsId", OtherKey = "AdsId")]
+        // Not an association: CommunityController.CommunityVendor fills it with the rows of one
+        // community.
         public EntitySet<VendorCommunityAds> VendorCommunityAds
         {
             get { return _VendorCommunityAds; }

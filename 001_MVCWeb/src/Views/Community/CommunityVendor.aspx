@@ -3,8 +3,8 @@
 <% Html.RenderPartial("CommunityPortal"); %>
 
 <ul>
-<% foreach (var a in Model) { var links = a.VendorCommunityAds.Where(v => v.CommunityId == (int)ViewData["CommunityId"]).ToList(); if (links.Count == 0) continue; %>
-    <li><%= Html.Encode(a.Type) %>: <%= Html.Encode(string.Join(", ", links.Select(v => v.Vendor.VendorName).ToArray())) %></li>
+<% foreach (var a in Model) { if (a.VendorCommunityAds.Count == 0) continue; %>
+    <li><%= Html.Encode(a.Type) %>: <%= Html.Encode(string.Join(", ", a.VendorCommunityAds.Select(v => v.Vendor.VendorName).ToArray())) %></li>
 <% } %>
 </ul>
 </asp:Content>
