@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Xunit;
 
@@ -13,21 +14,22 @@ namespace Tests
             return Repo.Run("mono", "'" + Exe + "' " + string.Join(" ", arguments));
         }
 
-        private static string Image(int width, int height)
+        private static string Image(int width, int height, string name = "photo.png")
         {
-            string path = Path.Combine(Repo.TempDir(), "photo.png");
-            File.WriteAllBytes(path, Repo.Png(width, height));
+            string path = Path.Combine(Repo.TempDir(), name);
+            File.WriteAllBytes(path, name.EndsWith(".jpg") ? Repo.Jpeg(width, height) : Repo.Png(width, height));
             return path;
         }
 
         [Fact]
-        public void WidthWritesAThumbnailBesideTheImageInProportion()
+        public void WidthWritesAThumbnailBesideTheImageInProportionAndFormat()
         {
-            string image = Image(800, 600);
+            string image = Image(800, 600, "photo.jpg");
             Assert.Contains("success", Resize(image, "-width=200"));
-            using (var thumb = new Bitmap(Path.Combine(Path.GetDirectoryName(image), "photo_thumb.png")))
+            using (var thumb = new Bitmap(Path.Combine(Path.GetDirectoryName(image), "photo_thumb.jpg")))
             {
                 Assert.Equal(new Size(200, 150), thumb.Size);
+                Assert.Equal(ImageFormat.Jpeg, thumb.RawFormat);
             }
         }
 

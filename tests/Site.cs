@@ -57,10 +57,20 @@ namespace Tests
 
         public static byte[] Png(int width, int height)
         {
+            return Encoded(width, height, ImageFormat.Png);
+        }
+
+        public static byte[] Jpeg(int width, int height)
+        {
+            return Encoded(width, height, ImageFormat.Jpeg);
+        }
+
+        private static byte[] Encoded(int width, int height, ImageFormat format)
+        {
             using (var bitmap = new Bitmap(width, height))
             using (var stream = new MemoryStream())
             {
-                bitmap.Save(stream, ImageFormat.Png);
+                bitmap.Save(stream, format);
                 return stream.ToArray();
             }
         }
@@ -142,11 +152,11 @@ namespace Tests
         /// Creates a community with a new owner and manager through Community/Create and returns
         /// its id; owner and manager sign in with password "secret1".
         /// </summary>
-        public int CreateCommunity(Browser admin, string name, string owner, string manager, byte[] image = null)
+        public int CreateCommunity(Browser admin, string name, string owner, string manager, byte[] image = null, string imageName = "logo.png")
         {
             var fields = new[] { "Name", name, "CompanyId", "1", "UserId", "", "ManagerId", "", "NewUserId", owner ?? "", "NewUserPassword", "secret1",
                 "NewManagerId", manager ?? "", "NewManagerPassword", "secret1", "IsRedirectToView", "true" };
-            var response = admin.PostFiles("/Community/Create", fields, image == null ? null : new[] { "Image", "logo.png" }, image);
+            var response = admin.PostFiles("/Community/Create", fields, image == null ? null : new[] { "Image", imageName }, image);
             Assert.Equal(HttpStatusCode.Found, response.Status);
             using (var db = Db()) return db.Communities.Where(c => c.Name == name).Max(c => c.CommunityId);
         }

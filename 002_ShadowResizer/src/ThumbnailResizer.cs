@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Diagnostics;
 
@@ -90,8 +91,16 @@ namespace ShadowResizer {
             // GetThumbnailImage stretches to exactly width x height, so when both were given the
             // image is not kept in proportion.
             Image thumbSrcImg = myBitmap.GetThumbnailImage(width, height, dummyCallBack, IntPtr.Zero);
+            ImageFormat sourceFormat = myBitmap.RawFormat;
+            // Released first, so the source can also be the file saved to.
+            myBitmap.Dispose();
 
-            thumbSrcImg.Save(saveAsPath);
+            // A thumbnail keeping the source's extension keeps its format too; any other
+            // extension gets the default format (PNG).
+            if (Path.GetExtension(saveAsPath).ToLower() == Path.GetExtension(fullImagePath).ToLower())
+                thumbSrcImg.Save(saveAsPath, sourceFormat);
+            else
+                thumbSrcImg.Save(saveAsPath);
             Console.WriteLine("success");
         }
 
