@@ -21,7 +21,7 @@ namespace Tests
         {
             var admin = _site.Admin();
             string name = _site.Unique("Oak"), owner = _site.Unique("own"), manager = _site.Unique("man");
-            _site.CreateCommunity(admin, name, owner, manager, Repo.Png(800, 600));
+            _site.CreateCommunity(admin, name, owner, manager, Repo.Jpeg(800, 600), "logo.jpeg");
 
             foreach (string user in new[] { owner, manager })
             {
@@ -38,14 +38,22 @@ namespace Tests
         }
 
         [Fact]
-        public void AnExistingLoginIdIsRefused()
+        public void AnExistingLoginIdOrAShortPasswordIsRefused()
         {
             var admin = _site.Admin();
             string owner = _site.Unique("dup");
-            _site.CreateCommunity(admin, _site.Unique("First"), owner, null);
+            int id = _site.CreateCommunity(admin, _site.Unique("First"), owner, null);
             var page = admin.PostFiles("/Community/Create", new[] { "Name", "Second", "CompanyId", "1", "NewUserId", owner, "NewUserPassword", "secret1",
                 "NewManagerId", "", "NewManagerPassword", "", "IsRedirectToView", "true" }, null, null);
             Assert.Contains("New User Login Id has been exists", page.Body);
+
+            foreach (string action in new[] { "/Community/Create", "/Community/Edit/" + id })
+            {
+                page = admin.PostFiles(action, new[] { "Name", "Third", "CompanyId", "1", "NewUserId", _site.Unique("short"), "NewUserPassword", "abc",
+                    "NewManagerId", "", "NewManagerPassword", "", "IsRedirectToView", "true" }, null, null);
+                Assert.Contains("validation-summary-errors", page.Body);
+                Assert.Contains("value=\"Third\"", page.Body);
+            }
         }
 
         [Fact]
@@ -83,7 +91,7 @@ namespace Tests
             // A browser posts the file field empty when no new image is chosen.
             Assert.Equal(HttpStatusCode.Found, admin.PostFiles("/Community/Edit/" + id, new[] { "Name", "Renamed", "CompanyId", "1", "UserId", ownerId.ToString(), "ManagerId", "",
                 "NewUserId", "", "NewUserPassword", "changed1", "NewManagerId", "", "NewManagerPassword", "", "IsRedirectToView", "true" }, new[] { "Image", "" }, new byte[0]).Status);
-            Assert.Equal(HttpStatusCode.OK, admin.Get(image).Status);
+            Assert.Equal(HttpStatusCode.OK, admin.Get("/" + image).Status);
             Assert.Equal(HttpStatusCode.OK, new Browser(_site).LogOn(owner, "secret1").Status);
             Assert.Equal(HttpStatusCode.Found, new Browser(_site).LogOn(owner, "changed1").Status);
 

@@ -41,6 +41,8 @@ namespace Tests
             int rootId = Category(admin, root, 0);
             int childId = Category(admin, child, rootId);
             Assert.Contains("name=\"Category\" type=\"text\" value=\"" + child + "\"", admin.Get("/DocCategory/Edit/" + childId).Body);
+            Assert.Contains("name=\"Category\" type=\"text\" value=\"" + child + "\"", admin.Post("/DocCategory/Edit/" + childId, "Category", child, "Desc", "", "SortOrder", "first",
+                "IsCommunityDoc", "true", "ParentDocCategoryId", rootId.ToString(), "IsRoot", "false").Body);
             string index = admin.Get("/DocCategory").Body;
             Assert.Contains("<td><b>" + root + "</b></td>", index);
             Assert.Contains("<td>-- " + child + "</td>", index);
@@ -74,8 +76,10 @@ namespace Tests
             Assert.Equal(HttpStatusCode.NotFound, admin.Get(doc.URLLink.Replace("a_b_.txt", "a_b_1.txt")).Status);
 
             admin.PostFiles("/Doc/Edit/" + doc.DocId, new[] { "CommunityId", community.ToString(), "Name", first, "Desc", "moved", "ParentCategoryId", other.ToString(),
-                "DocCategoryId", other.ToString(), "Active", "true", "IsRedirectToView", "true" }, null, null);
+                "DocCategoryId", other.ToString(), "Active", "true", "IsRedirectToView", "true" }, new[] { "File", "new.txt" }, Encoding.UTF8.GetBytes("new file"));
             Assert.Equal(other, Doc(first).DocCategoryId);
+            Assert.Equal(HttpStatusCode.NotFound, admin.Get(doc.URLLink).Status);
+            Assert.Equal("new file", admin.Get(Doc(first).URLLink).Body);
             Assert.Contains(first, admin.Get("/Doc/List?categoryId=" + other).Body);
 
             admin.Post("/Doc/ChangeStatus/" + doc.DocId);
@@ -86,12 +90,14 @@ namespace Tests
         public void LegislativeDocumentsShowOnTheirPages()
         {
             var admin = _site.Admin();
-            string name = _site.Unique("Law");
-            admin.PostFiles("/Doc/CreateLegislativeDoc", new[] { "Name", name, "Desc", "", "Active", "true", "IsRedirectToView", "true" },
-                new[] { "File", "law.txt" }, Encoding.UTF8.GetBytes("the law"));
+            string name = _site.Unique("Law"), amendment = _site.Unique("Amendment");
+            foreach (string law in new[] { name, amendment })
+                admin.PostFiles("/Doc/CreateLegislativeDoc", new[] { "Name", law, "Desc", "", "Active", "true", "IsRedirectToView", "true" },
+                    new[] { "File", "law&1.txt" }, Encoding.UTF8.GetBytes(law));
             Assert.Contains(name, admin.Get("/Doc/IndexOfLegislative").Body);
             Assert.Contains(name, new Browser(_site).Get("/Home/LegislativeUpdates").Body);
-            Assert.Equal("the law", admin.Get(Doc(name).URLLink).Body);
+            Assert.Equal(name, admin.Get(Doc(name).URLLink).Body);
+            Assert.Equal(amendment, admin.Get(Doc(amendment).URLLink).Body);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text;
 using System.Threading;
 using MVCWeb.Models;
 using Xunit;
@@ -99,7 +100,14 @@ namespace Tests
                 Assert.Equal(500, image.Width);
                 Assert.Equal(400, image.Height);
             }
-            using (var db = _site.Db()) admin.Post("/Event/DeletePicture/" + db.EventPictureGalleries.Single(g => g.EventId == id).GalleryId);
+            int galleryId;
+            using (var db = _site.Db()) galleryId = db.EventPictureGalleries.Single(g => g.EventId == id).GalleryId;
+            var text = new[] { "Picture", "fair.txt" };
+            Assert.Contains("Unsupported image file type: fair.txt", admin.PostFiles("/Event/CreatePicture/" + id, new[] { "Caption", "Text", "IsRedirectToView", "true" }, text, Encoding.UTF8.GetBytes("x")).Body);
+            string failed = admin.PostFiles("/Event/EditPicture/" + galleryId, new[] { "Caption", "Renamed", "IsRedirectToView", "true" }, text, Encoding.UTF8.GetBytes("x")).Body;
+            Assert.Contains("Unsupported image file type: fair.txt", failed);
+            Assert.Contains("value=\"Renamed\"", failed);
+            admin.Post("/Event/DeletePicture/" + galleryId);
             Assert.Equal(HttpStatusCode.NotFound, admin.Get(picture).Status);
         }
 
@@ -120,7 +128,15 @@ namespace Tests
             using (var db = _site.Db()) id = db.News.Single(n => n.Title == encoded).NewsId;
             string detail = new Browser(_site).Get("/News/ViewDetail/" + id).Body;
             Assert.Contains("<h2>" + encoded + "</h2>", detail);
-            using (var image = admin.Image(Html.ImageSource(detail, "/Uploads/Images/News/"))) Assert.Equal(200, image.Width);
+            string picture = Html.ImageSource(detail, "/Uploads/Images/News/");
+            using (var image = admin.Image(picture)) Assert.Equal(200, image.Width);
+
+            // An upload that is no image is reported, and an edit keeps the old picture.
+            var noImage = new[] { "Image", "broken.png" };
+            string[] fields = { "CommunityId", community.ToString(), "Type", "", "Title", "Broken", "SubTitle", "", "Description", "", "Active", "true", "IsRedirectToView", "true" };
+            Assert.Contains("Error in create thumbnail", admin.PostFiles("/News/Create", fields, noImage, Encoding.UTF8.GetBytes("x")).Body);
+            Assert.Contains("Error in create thumbnail", admin.PostFiles("/News/Edit/" + id, fields, noImage, Encoding.UTF8.GetBytes("x")).Body);
+            Assert.Equal(HttpStatusCode.OK, admin.Get(picture).Status);
             string print = new Browser(_site).Get("/News/Print/" + id).Body;
             Assert.Contains(encoded, print);
             Assert.DoesNotContain("id=\"menu\"", print);

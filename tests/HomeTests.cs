@@ -32,6 +32,12 @@ namespace Tests
         [Fact]
         public void StaffBodySavedByEditStaffsShowsOnStaffs()
         {
+            using (var db = _site.Db())
+            {
+                db.Contents.InsertOnSubmit(new Content { Title = "Staff", Body = "newer row", CompanyId = 1, ContentType = "STAFF", Active = true });
+                db.Contents.InsertOnSubmit(new Content { Title = "Staff", Body = "other company", CompanyId = 2, ContentType = "STAFF", Active = true });
+                db.SubmitChanges();
+            }
             var admin = _site.Admin();
             Assert.Equal(HttpStatusCode.Found, admin.Post("/Home/EditStaffs", "Body", "Jane Doe <manager>").Status);
             Assert.Contains("Jane Doe &lt;manager&gt;", new Browser(_site).Get("/Home/Staffs").Body);

@@ -38,6 +38,9 @@ namespace Tests
             Assert.Contains("<td>-- " + child + "</td>", index);
             Assert.True(index.IndexOf(root) < index.IndexOf(child));
             Assert.Contains("<option value=\"" + type + "\">", admin.Get("/Menu/Create").Body);
+            string failed = admin.Post("/Menu/Create", "MenuName", _site.Unique("NoRoot")).Body;
+            Assert.Contains("validation-summary-errors", failed);
+            Assert.Contains("<option value=\"" + type + "\">", failed);
 
             admin.Post("/Menu/Edit/" + IdOf(child), Menu(child + "x", IdOf(root).ToString(), type, ""));
             Assert.Contains("-- " + child + "x", admin.Get("/Menu").Body);
@@ -63,6 +66,15 @@ namespace Tests
             Assert.DoesNotContain(board, mainList);
             Assert.Contains("<b>" + board + "</b>", boardList);
             Assert.DoesNotContain(main, boardList);
+
+            int boardId = IdOf(board);
+            using (var db = _site.Db())
+            {
+                db.Menus.Single(m => m.MenuId == boardId).Type = "ArchBoardMenu";
+                db.SubmitChanges();
+            }
+            admin.Post("/CommunityMenu/EditBoardMenu/" + boardId, Menu(board, "", "", "", oak.ToString()));
+            using (var db = _site.Db()) Assert.Equal("ArchBoardMenu", db.Menus.Single(m => m.MenuId == boardId).Type);
 
             admin.SelectCommunity(elm);
             Assert.DoesNotContain(main, admin.Get("/CommunityMenu").Body);

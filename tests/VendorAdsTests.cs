@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Net;
+using System.Text;
 using Xunit;
 
 namespace Tests
@@ -35,18 +36,34 @@ namespace Tests
             Assert.Contains(type, admin.Get("/Ads").Body);
             admin.Post("/Ads/Edit/" + id, "Type", type + "x", "IsRedirectToView", "true");
             Assert.Contains(type + "x", admin.Get("/Ads").Body);
+
+            // Without the redirect flag the ad is saved once and the form comes back.
+            string plain = _site.Unique("Plain");
+            Assert.Equal(HttpStatusCode.Found, admin.Post("/Ads/Create", "Type", plain).Status);
+            using (var db = _site.Db()) Assert.Equal(1, db.Ads.Count(a => a.Type == plain));
         }
 
         [Fact]
-        public void VendorLogoIsResizedTo160Wide()
+        public void VendorLogoIsResizedTo160WideAndReplacedOnlyByAnImage()
         {
             var admin = _site.Admin();
-            int id = VendorId(admin, _site.Unique("Acme"), Repo.Png(400, 300));
-            using (var image = admin.Image(Html.ImageSource(admin.Get("/Vendor/Details/" + id).Body, "/Uploads/Images/Vendors/")))
+            string name = _site.Unique("Acme");
+            int id = VendorId(admin, name, Repo.Png(400, 300));
+            string logo = Html.ImageSource(admin.Get("/Vendor/Details/" + id).Body, "/Uploads/Images/Vendors/");
+            using (var image = admin.Image(logo))
             {
                 Assert.Equal(160, image.Width);
                 Assert.Equal(120, image.Height);
             }
+
+            string[] fields = { "VendorName", name, "IsRedirectToView", "true" };
+            Assert.Contains("Error in create thumbnail", admin.PostFiles("/Vendor/Edit/" + id, fields, new[] { "Logo", "new.png" }, Encoding.UTF8.GetBytes("no image")).Body);
+            Assert.Equal(HttpStatusCode.OK, admin.Get(logo).Status);
+
+            admin.PostFiles("/Vendor/Edit/" + id, fields, new[] { "Logo", "new.jpeg" }, Repo.Jpeg(400, 300));
+            string jpeg = Html.ImageSource(admin.Get("/Vendor/Details/" + id).Body, "/Uploads/Images/Vendors/");
+            using (var image = admin.Image(jpeg)) Assert.Equal(200, image.Width);
+            Assert.Equal(HttpStatusCode.NotFound, admin.Get(logo).Status);
         }
 
         [Fact]
@@ -67,13 +84,18 @@ namespace Tests
             Assert.Contains("name=\"CommunityId\" value=\"" + oak + "\"", admin.Get("/VendorCommunityAds/Create").Body);
             string[] create = { "CommunityId", oak.ToString(), "VendorId", vendor.ToString(), "AdsId", other.ToString(), "Active", "true", "Started", "", "Ended", "", "IsRedirectToView", "true" };
             admin.Post("/VendorCommunityAds/Create", create);
-            Assert.Contains("This setup is failed because it&#39;s exists", admin.Post("/VendorCommunityAds/Create", create).Body);
+            Assert.Contains("This setup is failed because it&#39;s exists", admin.Post("/VendorCommunityAds/Create", create.Skip(2).ToArray()).Body);
             var owner = new Browser(_site);
             owner.LogOn(elmOwner, "secret1");
             string preferred = owner.Get("/Community/CommunityVendor").Body;
             Assert.Contains(side + ": " + vendorName, preferred);
             Assert.DoesNotContain(top, preferred);
             string keys = "vendorId=" + vendor + "&amp;communityId=" + oak + "&amp;adsId=" + other;
+            Assert.Contains(keys, admin.Get("/VendorCommunityAds").Body);
+            // Editing the link into one that exists already fails and keeps it.
+            string[] edit = { "vId", vendor.ToString(), "aId", other.ToString(), "CommunityId", oak.ToString(), "VendorId", vendor.ToString(), "AdsId", ads.ToString(),
+                "Active", "true", "Started", "", "Ended", "", "IsRedirectToView", "true" };
+            Assert.Contains("This setup is failed because it&#39;s exists", admin.Post("/VendorCommunityAds/Edit?" + keys.Replace("&amp;", "&"), edit).Body);
             Assert.Contains(keys, admin.Get("/VendorCommunityAds").Body);
             admin.Post("/VendorCommunityAds/Delete?" + keys.Replace("&amp;", "&"));
             Assert.DoesNotContain(keys, admin.Get("/VendorCommunityAds").Body);

@@ -65,10 +65,16 @@ namespace MVCWeb
         protected void Session_Start(object sender, EventArgs e)
         {
             // The application lock serializes concurrent session starts in this process so their
-            // read-and-increment steps do not overlap.
+            // read-and-increment steps do not overlap; it is released even when counting fails.
             Application.Lock();
-            VisitorCountHelper.IncreaseSiteVisitorCount();
-            Application.UnLock();
+            try
+            {
+                VisitorCountHelper.IncreaseSiteVisitorCount();
+            }
+            finally
+            {
+                Application.UnLock();
+            }
         }
       }
 }

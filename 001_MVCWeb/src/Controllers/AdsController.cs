@@ -53,18 +53,18 @@ namespace MVCWeb.Controllers
                 dc.Ads.InsertOnSubmit((Ads)adsToCreate);
                 dc.SubmitChanges();
 
-                // IsRedirectToView must be posted; without it the redirect check throws after the
-                // ad is saved and the view is shown.
-                if (collection["IsRedirectToView"].Equals("true"))
+                // Without IsRedirectToView the saved ad's form is shown again, empty.
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
 
                 return Redirect(Request.RawUrl);
             }
-            catch
+            catch (Exception ex)
             {
-                return View();
+                ModelState.AddModelError("", ex.Message);
+                return View(adsToCreate);
             }
         }
         
@@ -91,16 +91,17 @@ namespace MVCWeb.Controllers
                 UpdateModel(adsToEdit);
                 dc.SubmitChanges();
 
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
 
                 return Redirect(Request.RawUrl);
             }
-            catch
+            catch (Exception ex)
             {
-                return View();
+                ModelState.AddModelError("", ex.Message);
+                return View(adsToEdit);
             }
         }
 
@@ -114,15 +115,17 @@ namespace MVCWeb.Controllers
 
             try
             {
-                // Single throws for an unknown id, which is caught and returns the Delete view.
+                // Single throws for an unknown id, which is caught and returns the Delete view
+                // with the error.
                 adsToDelete = dc.Ads.Single(a => a.AdsId == id);
                 dc.Ads.DeleteOnSubmit(adsToDelete);
                 dc.SubmitChanges();
 
                 return RedirectToAction("Index");
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
                 return View();
             }
         }

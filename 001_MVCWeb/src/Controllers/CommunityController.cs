@@ -61,7 +61,10 @@ namespace MVCWeb.Controllers
                         community = dc.Communities.Where(x => x.CommunityId == userInCommunity.CommunityId).First();
                         comId = community.CommunityId;
                     }
-                    catch{}
+                    catch (Exception ex)
+                    {
+                        ModelState.AddModelError("", ex.Message);
+                    }
                 }
 
                 ViewData["CommunityName"] = community.Name;
@@ -204,9 +207,9 @@ namespace MVCWeb.Controllers
 	                    }
 	                    docCategoryList.Add(category);
 	                }
-	                catch
+	                catch (Exception ex)
 	                {
-	                    //DoNothing
+	                    ModelState.AddModelError("", ex.Message);
 	                }
 	            }
 
@@ -214,9 +217,9 @@ namespace MVCWeb.Controllers
 
 	            return View(filteredList);
 			}
-			catch
+			catch (Exception ex)
 			{
-				// DO NOTHING
+				ModelState.AddModelError("", ex.Message);
 			}
 
 			return View(new List<DocCategory>());
@@ -359,6 +362,7 @@ namespace MVCWeb.Controllers
                         try
                         {
                             var image = new Bitmap(tempfileName);
+                            var format = image.RawFormat;
                             var newImage = ImageHelper.ResizeImage(image, width, height, ImageResizeOption.MaintainAspectWidth);
 
                             image.Dispose();
@@ -368,7 +372,7 @@ namespace MVCWeb.Controllers
                                 System.IO.File.Delete(tempfileName);
                             }
 
-                            string newFilename = file.FileName.Substring(file.FileName.LastIndexOf('.'));
+                            string newFilename = Path.GetExtension(file.FileName);
 
                             switch (newFilename.ToLower())
                             {
@@ -384,22 +388,25 @@ namespace MVCWeb.Controllers
                                 case ".bmp":
                                     newImage.Save(tempfileName, System.Drawing.Imaging.ImageFormat.Bmp);
                                     break;
+                                default:
+                                    newImage.Save(tempfileName, format);
+                                    break;
                             }
 
                             newImage.Dispose();
                         }
                         catch (Exception ex)
                         {
-                            throw new Exception("Error in create thumbnail: " + ex.Message);
+                            throw new Exception("Error in create thumbnail: " + ex.Message, ex);
                         }
 
-                        community.ImgUrl = Url.Content("~/" + dataDir.Replace('\\', '/') + fileName);
+                        community.ImgUrl = dataDir.Replace('\\', '/') + fileName;
 
                     }
 
                     dc.SubmitChanges();
 
-                    if (collection["IsRedirectToView"].Equals("true"))
+                    if ("true".Equals(collection["IsRedirectToView"]))
                     {
                         return RedirectToAction("Index");
                     }
@@ -420,9 +427,17 @@ namespace MVCWeb.Controllers
                 }
                 	
             }
-            catch
+            catch (Exception ex)
             {
-                return View();
+                ModelState.AddModelError("", ex.Message);
+
+                CommunityNewViewData data = new CommunityNewViewData();
+                data.Community = community;
+                data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
+                data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
+                data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
+
+                return View(data);
             }
         }
 
@@ -550,12 +565,6 @@ namespace MVCWeb.Controllers
                             continue;
                         }
 
-						FileInfo fileToDelete = new FileInfo(Server.MapPath("~/" + community.ImgUrl));
-						if (fileToDelete.Exists)
-						{
-							fileToDelete.Delete();
-						}
-
                         string dataDir = "Uploads/Images/Communities/" + community.CommunityId + "/";
                         string localPath = AppDomain.CurrentDomain.BaseDirectory + dataDir;
 
@@ -592,6 +601,7 @@ namespace MVCWeb.Controllers
                         try
                         {
                             var image = new Bitmap(tempfileName);
+                            var format = image.RawFormat;
                             var newImage = ImageHelper.ResizeImage(image, width, height, ImageResizeOption.MaintainAspectWidth);
 
                             image.Dispose();
@@ -601,7 +611,7 @@ namespace MVCWeb.Controllers
                                 System.IO.File.Delete(tempfileName);
                             }
 
-                            string newFilename = file.FileName.Substring(file.FileName.LastIndexOf('.'));
+                            string newFilename = Path.GetExtension(file.FileName);
 
                             switch (newFilename.ToLower())
                             {
@@ -617,21 +627,30 @@ namespace MVCWeb.Controllers
                                 case ".bmp":
                                     newImage.Save(tempfileName, System.Drawing.Imaging.ImageFormat.Bmp);
                                     break;
+                                default:
+                                    newImage.Save(tempfileName, format);
+                                    break;
                             }
 
                             newImage.Dispose();
                         }
                         catch (Exception ex)
                         {
-                            throw new Exception("Error in create thumbnail: " + ex.Message);
+                            throw new Exception("Error in create thumbnail: " + ex.Message, ex);
                         }
 
-                        community.ImgUrl = Url.Content("~/" + dataDir.Replace('\\', '/') + fileName);
+						FileInfo fileToDelete = new FileInfo(Server.MapPath("~/" + community.ImgUrl));
+						if (fileToDelete.Exists)
+						{
+							fileToDelete.Delete();
+						}
+
+                        community.ImgUrl = dataDir.Replace('\\', '/') + fileName;
                     }
 
                     dc.SubmitChanges();
 
-                    if (collection["IsRedirectToView"].Equals("true"))
+                    if ("true".Equals(collection["IsRedirectToView"]))
                     {
                         return RedirectToAction("Index");
                     }
@@ -651,9 +670,16 @@ namespace MVCWeb.Controllers
                 }
                 
             }
-            catch
+            catch (Exception ex)
             {
-                return View();
+                ModelState.AddModelError("", ex.Message);
+
+                CommunityNewViewData data = new CommunityNewViewData();
+                data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
+                data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
+                data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
+                data.Community = community;
+                return View(data);
             }
         }
 
@@ -692,7 +718,7 @@ namespace MVCWeb.Controllers
             }
 
             IList<VendorCommunityAds> vendorCommunityAdsList = dc.VendorCommunityAds.Where(v => v.CommunityId == comId).ToList();
-            IList<Ads> adsList = dc.Ads.Where(a => dc.VendorCommunityAds.Select(v => v.AdsId).Contains(a.AdsId)).ToList();
+            IList<Ads> adsList = dc.Ads.Where(a => dc.VendorCommunityAds.Where(v => v.CommunityId == comId).Select(v => v.AdsId).Contains(a.AdsId)).ToList();
             foreach (Ads item in adsList)
             {
                 item.VendorCommunityAds.AddRange(vendorCommunityAdsList.Where(v => v.AdsId == item.AdsId));

@@ -184,7 +184,7 @@ namespace MVCWeb.Controllers
 
                 // "true" returns to the list; anything else reloads this form so another entry can
                 // be added right away.
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("IndexBoardMenu");
                 }
@@ -193,11 +193,19 @@ namespace MVCWeb.Controllers
                     return Redirect(Request.RawUrl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 // On any failure, including a missing form field, the form is shown again with the
-                // posted values and the error is dropped.
-                return View(menu);
+                // posted values and the error.
+                ModelState.AddModelError("", ex.Message);
+
+                MVCWeb.Models.ViewData.MenuNewViewData data = new MVCWeb.Models.ViewData.MenuNewViewData();
+                data.Menu = menu;
+                data.Community = dc.Communities.SingleOrDefault(c => c.CommunityId == menu.CommunityId);
+                data.Parents = dc.Menus.Where(m => m.CommunityId == menu.CommunityId && (m.ParentMenuId == 0 || m.ParentMenuId == null) && m.Type.Contains("BoardMenu"))
+                    .OrderBy(x => x.MenuName).ToList();
+                data.Types = (from e in dc.Menus group e by e.Type into g select g.First()).ToList();
+                return View(data);
             }
         }
 
@@ -219,7 +227,7 @@ namespace MVCWeb.Controllers
                 dc.Menus.InsertOnSubmit(menu);
                 dc.SubmitChanges();
 
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
@@ -228,9 +236,17 @@ namespace MVCWeb.Controllers
                     return Redirect(Request.RawUrl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                return View(menu);
+                ModelState.AddModelError("", ex.Message);
+
+                MVCWeb.Models.ViewData.MenuNewViewData data = new MVCWeb.Models.ViewData.MenuNewViewData();
+                data.Menu = menu;
+                data.Community = dc.Communities.SingleOrDefault(c => c.CommunityId == menu.CommunityId);
+                data.Parents = dc.Menus.Where(m => m.CommunityId == menu.CommunityId && (m.ParentMenuId == 0 || m.ParentMenuId == null) && m.Type == "CommunityMenu")
+                    .OrderBy(x => x.MenuName).ToList();
+                data.Types = (from e in dc.Menus group e by e.Type into g select g.First()).ToList();
+                return View(data);
             }
         }
 
@@ -300,15 +316,15 @@ namespace MVCWeb.Controllers
                 // SortOrder is read from the raw form; Convert.ToInt32 gives 0 for a missing field
                 // and throws for non-numeric text.
                 c.SortOrder = Convert.ToInt32(collection["SortOrder"]);
-                // Saving always rewrites Type to plain "BoardMenu", so another kind of board type
-                // is lost on edit.
-                c.Type = "BoardMenu";
+                // An entry keeps its own kind of board type; any other Type becomes plain
+                // "BoardMenu".
+                c.Type = c.Type != null && c.Type.Contains("BoardMenu") ? c.Type : "BoardMenu";
                 c.Desc = menu.Desc;
                 c.Active = menu.Active;
 
                 dc.SubmitChanges();
 
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("IndexBoardMenu");
                 }
@@ -317,10 +333,12 @@ namespace MVCWeb.Controllers
                     return Redirect(Request.RawUrl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // The form is rebuilt from the stored entry, so the posted changes are not shown
-                // again.
+                ModelState.AddModelError("", ex.Message);
+
+                // The form is rebuilt from the tracked entry, which holds the changes copied onto it
+                // before the failure.
                 MVCWeb.Models.ViewData.MenuNewViewData data = new MVCWeb.Models.ViewData.MenuNewViewData();
                 data.Menu = dc.Menus.Single(x => x.MenuId == id);
 
@@ -359,7 +377,7 @@ namespace MVCWeb.Controllers
 
                 dc.SubmitChanges();
 
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
@@ -368,8 +386,10 @@ namespace MVCWeb.Controllers
                     return Redirect(Request.RawUrl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
+
                 MVCWeb.Models.ViewData.MenuNewViewData data = new MVCWeb.Models.ViewData.MenuNewViewData();
                 // Single here can throw again inside the catch, and that exception is not handled.
                 data.Menu = dc.Menus.Single(x => x.MenuId == id);
@@ -402,11 +422,10 @@ namespace MVCWeb.Controllers
 
                 return RedirectToAction("Index");
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure to delete is swallowed and the user lands on the list as if it had
-                // worked.
-                return RedirectToAction("Index");
+                ModelState.AddModelError("", ex.Message);
+                return View();
             }
         }
     }

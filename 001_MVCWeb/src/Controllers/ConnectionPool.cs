@@ -9,7 +9,7 @@ namespace MVCWeb.Controllers
 {
     /// <summary>
     /// Hands out one open SqlConnection per managed thread and keeps it for the life of the pool;
-    /// connections are never closed or removed here.
+    /// a thread's connection is replaced only when it is no longer open.
     /// </summary>
     public class ConnectionPool
     {
@@ -29,17 +29,21 @@ namespace MVCWeb.Controllers
                 {
                     Int32 threadId = Thread.CurrentThread.ManagedThreadId;
                     IDbConnection connection = null;
-                    if (threadConnectionMap.ContainsKey(threadId))
+                    if (threadConnectionMap.ContainsKey(threadId) && threadConnectionMap[threadId].State == ConnectionState.Open)
                     {
                         connection = threadConnectionMap[threadId];
                     }
                     else
                     {
+                        // A broken or closed connection of this thread is released and replaced.
+                        if (threadConnectionMap.ContainsKey(threadId))
+                            threadConnectionMap[threadId].Dispose();
+
                         // Opened before being stored, so every connection in the map is already
                         // open when first returned.
                         connection = new SqlConnection(ConnectionString);
                         connection.Open();
-                        threadConnectionMap.Add(threadId, connection);
+                        threadConnectionMap[threadId] = connection;
                     }
 
                     return connection;

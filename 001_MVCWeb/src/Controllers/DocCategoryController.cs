@@ -120,7 +120,7 @@ namespace MVCWeb.Controllers
                 dc.SubmitChanges();
 
                 //redirect to Documents Index page if we are creating category from admin category
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }

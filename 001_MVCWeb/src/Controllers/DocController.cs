@@ -179,7 +179,7 @@ namespace MVCWeb.Controllers
 
                 dc.Docs.InsertOnSubmit(documentToCreate);
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("IndexOfLegislative");
                 }
@@ -276,7 +276,7 @@ namespace MVCWeb.Controllers
                 dc.SubmitChanges();
 
                 //This means that the edit operation between View and Edit
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("IndexOfLegislative");
                 }
@@ -351,7 +351,7 @@ namespace MVCWeb.Controllers
                     dc.CommunityDocs.InsertOnSubmit(communityDoc);
                     dc.SubmitChanges();
 
-                    if (collection["IsSaveNew"].Equals("true"))
+                    if ("true".Equals(collection["IsSaveNew"]))
                     {
                         return RedirectToAction("Create");
                     }
@@ -470,7 +470,7 @@ namespace MVCWeb.Controllers
                     dc.SubmitChanges();
 
                     //This means that the edit operation between View and Edit
-                    if (collection["IsRedirectToView"].Equals("true"))
+                    if ("true".Equals(collection["IsRedirectToView"]))
                     {
                         return RedirectToAction("Index");
                     }
@@ -505,9 +505,10 @@ namespace MVCWeb.Controllers
                     return View(doc);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                return RedirectToAction("Index");
+                ModelState.AddModelError("", ex.Message);
+                return Edit((int?)id);
             }
         }
 
@@ -527,9 +528,10 @@ namespace MVCWeb.Controllers
 
                 return RedirectToAction("List", "Community");
             }
-            catch
+            catch (Exception ex)
             {
-                return RedirectToAction("List", "Community");
+                ModelState.AddModelError("", ex.Message);
+                return View();
             }
         }
 
@@ -592,15 +594,16 @@ namespace MVCWeb.Controllers
                     }
                     categories.Add(dc);
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    ModelState.AddModelError("", ex.Message);
                 }
             }
             return View(categories.Where(x => x.DocCategoryId == categoryId || x.ParentDocCategoryId == categoryId).ToList());
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
                 return View(new List<DocCategory>());
             }
         }

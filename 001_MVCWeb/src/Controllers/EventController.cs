@@ -106,11 +106,12 @@ namespace MVCWeb.Controllers
 
                     hpf.SaveAs(savedFileName);
                     // finally, replace the saved file with its resized version.
+                    Image imgOriginal = null;
                     try
                     {
                         // get a System.Drawing.Image object from the file uploaded
 
-                        Image imgOriginal = new Bitmap(savedFileName);
+                        imgOriginal = new Bitmap(savedFileName);
                         //---> start resize image <-- using width parameter
 
                         Image imgActual = ImageHelper.ResizeImage(imgOriginal, smallWidth, smallHeight, ImageResizeOption.MaintainAspectWidth);
@@ -149,11 +150,15 @@ namespace MVCWeb.Controllers
                     }
                     catch (Exception ex)
                     {
+                        if (imgOriginal != null)
+                        {
+                            imgOriginal.Dispose();
+                        }
                         if (System.IO.File.Exists(savedFileName))
                         {
                             System.IO.File.Delete(savedFileName);
                         }
-                        throw new Exception("Error in create thumbnail: " + ex.Message);
+                        throw new Exception("Error in create thumbnail: " + ex.Message, ex);
                     }
 
 
@@ -165,7 +170,7 @@ namespace MVCWeb.Controllers
                 entity.EventId = id;
                 dc.EventPictureGalleries.InsertOnSubmit(entity);
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("ManageGallery", new { id = id });
                 }
@@ -174,10 +179,10 @@ namespace MVCWeb.Controllers
                     return Redirect(Request.RawUrl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                EventPictureGallery entityWrong = new EventPictureGallery();
-                return View(entityWrong);
+                ModelState.AddModelError("", ex.Message);
+                return View(entity);
             }
         }
         //
@@ -224,14 +229,6 @@ namespace MVCWeb.Controllers
                         throw new Exception("Unsupported image file type: " + hpf.FileName);
                     }
 
-
-                    //==> DELETE OLD IMAGE<==
-                    System.IO.FileInfo oldImage = new System.IO.FileInfo(Server.MapPath(entityEdit.ImagePath));
-                    if (oldImage.Exists)
-                    {
-                        oldImage.Delete();
-                    }
-
                     // get the name of the file to upload.
 
                     string fileName = System.IO.Path.GetFileName(hpf.FileName);
@@ -265,11 +262,12 @@ namespace MVCWeb.Controllers
 
                     hpf.SaveAs(savedFileName);
                     // finally, replace the saved file with its resized version.
+                    Image imgOriginal = null;
                     try
                     {
                         // get a System.Drawing.Image object from the file uploaded
 
-                        Image imgOriginal = new Bitmap(savedFileName);
+                        imgOriginal = new Bitmap(savedFileName);
                         //---> start resize image <-- using width parameter
 
                         Image imgActual = ImageHelper.ResizeImage(imgOriginal, smallWidth, smallHeight, ImageResizeOption.MaintainAspectWidth);
@@ -308,13 +306,23 @@ namespace MVCWeb.Controllers
                     }
                     catch (Exception ex)
                     {
+                        if (imgOriginal != null)
+                        {
+                            imgOriginal.Dispose();
+                        }
                         if (System.IO.File.Exists(savedFileName))
                         {
                             System.IO.File.Delete(savedFileName);
                         }
-                        throw new Exception("Error in create thumbnail: " + ex.Message);
+                        throw new Exception("Error in create thumbnail: " + ex.Message, ex);
                     }
 
+                    //==> DELETE OLD IMAGE<==
+                    System.IO.FileInfo oldImage = new System.IO.FileInfo(Server.MapPath(entityEdit.ImagePath));
+                    if (oldImage.Exists)
+                    {
+                        oldImage.Delete();
+                    }
 
                     entityEdit.ImagePath = Url.Content("~/" + galleryFolderPath.Replace('\\', '/') + fileName);
                     entityEdit.ThumbnailPath = Url.Content("~/" + galleryFolderPath.Replace('\\', '/') + fileName);
@@ -324,7 +332,7 @@ namespace MVCWeb.Controllers
 
                 entityEdit.Caption = entity.Caption;
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("ManageGallery", new { id = entityEdit.EventId });
                 }
@@ -334,10 +342,10 @@ namespace MVCWeb.Controllers
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-                EventPictureGallery entityWrong = new EventPictureGallery();
-                return View(entityWrong);
+                ModelState.AddModelError("", ex.Message);
+                return View(entity);
             }
         }
         //
@@ -460,7 +468,7 @@ namespace MVCWeb.Controllers
 
                 dc.Events.InsertOnSubmit(eventToCreate);
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
@@ -517,7 +525,7 @@ namespace MVCWeb.Controllers
                 entity.MustNotify = eventToEdit.MustNotify;
                 entity.EventDate = eventToEdit.EventDate;
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
@@ -612,7 +620,7 @@ namespace MVCWeb.Controllers
 
                 //===> Update Event Table Attendent <====
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }

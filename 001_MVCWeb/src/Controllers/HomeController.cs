@@ -49,12 +49,14 @@ namespace MVCWeb.Controllers
         public ActionResult Staffs()
         {
             ViewData["CurrentView"] = "Our Staffs &amp Company Directory";
+            int companyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]);
 
             try
             {
-                // First throws when no STAFF row exists; the catch then renders the view with a
-                // null model, so the view must handle that.
-                return View(dc.Contents.Where(x => x.ContentType == "STAFF").First());
+                // Shows the row EditStaffs keeps: this company's newest STAFF row. First throws
+                // when there is none; the catch then renders the view with a null model, so the
+                // view must handle that.
+                return View(dc.Contents.Where(x => x.CompanyId == companyId && x.ContentType == "STAFF").OrderByDescending(x => x.ID).First());
             }
             catch (Exception)
             {

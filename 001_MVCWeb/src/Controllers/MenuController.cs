@@ -63,14 +63,19 @@ namespace MVCWeb.Controllers {
 				dc.SubmitChanges();
 
 				// Determines which page will display (manual or automatic)
-				if (collection["IsRedirectToView"].Equals("true")) {
+				if ("true".Equals(collection["IsRedirectToView"])) {
 					return RedirectToAction("Index");
 				} else {
 					// Returns to the same form so another entry can be added.
 					return Redirect(Request.RawUrl);
 				}
-			} catch {
-				return View(menu);
+			} catch (System.Exception ex) {
+				ModelState.AddModelError("", ex.Message);
+				var vd = new MenuNewViewData();
+				vd.Menu = menu;
+				vd.Parents = dc.Menus.Where(m => (m.CommunityId == 0 || m.CommunityId == null) && (m.ParentMenuId == 0 || m.ParentMenuId == null)).OrderBy(x => x.MenuName).ToList();
+				vd.Types = dc.Menus.GroupBy(e => e.Type).Select(g => g.First()).Where(m => m.Type != "CommunityMenu").ToList();
+				return View(vd);
 			}
 		}
 
@@ -107,14 +112,16 @@ namespace MVCWeb.Controllers {
 				dc.SubmitChanges();
 
 				// Determines which page will display (manual or automatic)
-				if (collection["IsRedirectToView"].Equals("true")) {
+				if ("true".Equals(collection["IsRedirectToView"])) {
 					return RedirectToAction("Index");
 				} else {
 					return Redirect(Request.RawUrl);
 				}
-			} catch {
+			} catch (System.Exception ex) {
+				ModelState.AddModelError("", ex.Message);
 				var vd = new MenuNewViewData();
 				vd.Menu = dc.Menus.Single(x => x.MenuId == id);
+				vd.Parents = dc.Menus.Where(m => (m.CommunityId == 0 || m.CommunityId == null) && (m.ParentMenuId == 0 || m.ParentMenuId == null)).OrderBy(x => x.MenuName).ToList();
 				vd.Types = dc.Menus.GroupBy(e => e.Type).Select(g => g.First()).ToList();
 				return View(vd);
 			}
@@ -130,9 +137,9 @@ namespace MVCWeb.Controllers {
 				dc.SubmitChanges();
 
 				return RedirectToAction("Index");
-			} catch {
-				// Failures redirect to the list just as success does.
-				return RedirectToAction("Index");
+			} catch (System.Exception ex) {
+				ModelState.AddModelError("", ex.Message);
+				return View();
 			}
 
 

@@ -100,9 +100,10 @@ namespace MVCWeb.Controllers
                     file.SaveAs(pathString);
 
                     ////create thumbnail from image
+                    Bitmap origin = null;
                     try
                     {
-                        var origin = new Bitmap(pathString);
+                        origin = new Bitmap(pathString);
                         var newImage = ImageHelper.ResizeImage(origin, 200, 200, ImageResizeOption.MaintainAspectWidth);
                         origin.Dispose();
                         if (System.IO.File.Exists(pathString))
@@ -130,11 +131,15 @@ namespace MVCWeb.Controllers
                     }
                     catch (Exception ex)
                     {
+                        if (origin != null)
+                        {
+                            origin.Dispose();
+                        }
                         if (System.IO.File.Exists(pathString))
                         {
                             System.IO.File.Delete(pathString);
                         }
-                        throw new Exception("Error in create thumbnail: " + ex.Message);
+                        throw new Exception("Error in create thumbnail: " + ex.Message, ex);
                     }
 
                     newsToCreate.ImageUrl = Url.Content(@"~/" + @"Uploads\Images\News\".Replace(@"\", "/") + newFileName);
@@ -154,7 +159,7 @@ namespace MVCWeb.Controllers
                 newsToCreate.Description = Server.HtmlEncode(newsToCreate.Description);
                 dc.News.InsertOnSubmit(newsToCreate);
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
@@ -164,10 +169,11 @@ namespace MVCWeb.Controllers
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
                 NewsNewViewData newsNewViewData = new NewsNewViewData();
-                newsNewViewData.News = new News();
+                newsNewViewData.News = newsToCreate;
                 return View(newsNewViewData);
             }
         }
@@ -263,12 +269,6 @@ namespace MVCWeb.Controllers
                         continue;
                     }
 
-                    var oldFile = new FileInfo(Server.MapPath("~/" + newsToEdit.ImageUrl));
-                    if (oldFile.Exists)
-                    {
-                        oldFile.Delete();
-                    }
-
                     string folderPath = AppDomain.CurrentDomain.BaseDirectory + "Uploads/Images/News/";
 
                     if (!Directory.Exists(folderPath))
@@ -291,9 +291,10 @@ namespace MVCWeb.Controllers
                     pathString = Path.Combine(folderPath, newFileName);
                     file.SaveAs(pathString);
 
+                    Bitmap origin = null;
                     try
                     {
-                        var origin = new Bitmap(pathString);
+                        origin = new Bitmap(pathString);
                         var newImage = ImageHelper.ResizeImage(origin, 200, 200, ImageResizeOption.MaintainAspectWidth);
                         origin.Dispose();
                         if (System.IO.File.Exists(pathString))
@@ -321,11 +322,21 @@ namespace MVCWeb.Controllers
                     }
                     catch (Exception ex)
                     {
+                        if (origin != null)
+                        {
+                            origin.Dispose();
+                        }
                         if (System.IO.File.Exists(pathString))
                         {
                             System.IO.File.Delete(pathString);
                         }
-                        throw new Exception("Error in create thumbnail: " + ex.Message);
+                        throw new Exception("Error in create thumbnail: " + ex.Message, ex);
+                    }
+
+                    var oldFile = new FileInfo(Server.MapPath(newsToEdit.ImageUrl));
+                    if (oldFile.Exists)
+                    {
+                        oldFile.Delete();
                     }
 
                     newsToEdit.ImageUrl = Url.Content(@"~/" + @"Uploads\Images\News\".Replace(@"\", "/") + newFileName);
@@ -337,7 +348,7 @@ namespace MVCWeb.Controllers
                 newsToEdit.CompanyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]);
                 newsToEdit.Description = Server.HtmlEncode(collection["Description"]);
                 dc.SubmitChanges();
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
@@ -346,9 +357,12 @@ namespace MVCWeb.Controllers
                     return Redirect(Request.RawUrl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                return View();
+                ModelState.AddModelError("", ex.Message);
+                NewsNewViewData newsNewViewData = new NewsNewViewData();
+                newsNewViewData.News = newsToEdit;
+                return View(newsNewViewData);
             }
 
         }
@@ -364,7 +378,7 @@ namespace MVCWeb.Controllers
             try
             {
                 News newsToDelete = dc.News.Single(x => x.NewsId == id);
-                var file = new FileInfo(Server.MapPath("~/" + newsToDelete.ImageUrl));
+                var file = new FileInfo(Server.MapPath(newsToDelete.ImageUrl));
                 if (file.Exists)
                 {
                     file.Delete();
@@ -373,8 +387,9 @@ namespace MVCWeb.Controllers
                 dc.SubmitChanges();
                 return RedirectToAction("Index");
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
                 return View();
             }
         }

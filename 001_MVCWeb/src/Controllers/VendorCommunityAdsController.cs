@@ -75,9 +75,11 @@ namespace MVCWeb.Controllers
 
                 return RedirectToAction("Index");
             }
-            catch
+            catch (Exception ex)
             {
-                ModelState.AddModelError("", "There are any setups is failed because it's exists");
+                // Only a failed submit means a setup exists already; any other error, such as a
+                // missing or non-numeric community list, is reported as it is.
+                ModelState.AddModelError("", ex is System.Data.Common.DbException || ex is DuplicateKeyException ? "There are any setups is failed because it's exists" : ex.Message);
 
                 VendorCommunityAdsNewViewData data = new VendorCommunityAdsNewViewData();
         
@@ -120,8 +122,9 @@ namespace MVCWeb.Controllers
                     // Single throws both when no row matches and when several match; either
                     // exception lands in the empty catch below and the insert goes ahead, so this
                     // branch only runs when exactly one matching row exists. The check uses the
-                    // posted CommunityId, not the session value assigned afterwards.
-                    VendorCommunityAds vendorCommunityAdsCheck = dc.VendorCommunityAds.Single(x => x.VendorId == vendorCommunityAdsToCreate.VendorId && x.CommunityId == vendorCommunityAdsToCreate.CommunityId && x.AdsId == vendorCommunityAdsToCreate.AdsId);
+                    // session community, which the insert below stores.
+                    int sessionCommunityId = Convert.ToInt32(Session["CommunityId"]);
+                    VendorCommunityAds vendorCommunityAdsCheck = dc.VendorCommunityAds.Single(x => x.VendorId == vendorCommunityAdsToCreate.VendorId && x.CommunityId == sessionCommunityId && x.AdsId == vendorCommunityAdsToCreate.AdsId);
                     if (vendorCommunityAdsCheck != null)
                     {
                         ModelState.AddModelError("", "This setup is failed because it's exists");
@@ -143,15 +146,16 @@ namespace MVCWeb.Controllers
                 dc.VendorCommunityAds.InsertOnSubmit(vendorCommunityAdsToCreate);
                 dc.SubmitChanges();
 
-                // A missing IsRedirectToView field throws here after the row is already saved,
-                // which lands in the outer catch and shows the form again.
-                if (collection["IsRedirectToView"].Equals("true")) 
+                // Without IsRedirectToView the form is shown again, empty, after the row is saved.
+                if ("true".Equals(collection["IsRedirectToView"])) 
                     return RedirectToAction("Index");
                 else
                     return Redirect(Request.RawUrl);
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
+
                 VendorCommunityAdsNewViewData data = new VendorCommunityAdsNewViewData();
         
                 data.VendorCommunityAds = new VendorCommunityAds();
@@ -198,14 +202,17 @@ namespace MVCWeb.Controllers
                 
                 itemToEdit = dc.VendorCommunityAds.Single(x => x.VendorId == vId && x.CommunityId == communityId && x.AdsId == aId);
 
-                // The old row is deleted and committed before the replacement is inserted, because
-                // the key columns themselves may change. If the insert below fails, the old row is
-                // already gone.
-                dc.VendorCommunityAds.DeleteOnSubmit(itemToEdit);
-                dc.SubmitChanges();
+                // The old row is deleted before the replacement is inserted, because the key
+                // columns themselves may change. Both run in one transaction, so if the insert
+                // below fails, the old row is kept.
+                dc.Connection.Open();
+                dc.Transaction = dc.Connection.BeginTransaction();
 
                 try
                 {
+                    dc.VendorCommunityAds.DeleteOnSubmit(itemToEdit);
+                    dc.SubmitChanges();
+
                     VendorCommunityAds newItem = new VendorCommunityAds();
 
                     // UpdateModel fills the new row from the posted form, keys included, and
@@ -214,32 +221,38 @@ namespace MVCWeb.Controllers
                     UpdateModel(newItem);
                     dc.VendorCommunityAds.InsertOnSubmit(newItem);
                     dc.SubmitChanges();
+                    dc.Transaction.Commit();
                 }
                 catch
                 {
+                    dc.Transaction.Rollback();
+                    dc.Transaction = null;
                     ModelState.AddModelError("", "This setup is failed because it's exists");
 
                     VendorCommunityAdsNewViewData data = new VendorCommunityAdsNewViewData();
 
-                    // The failed edit is shown again by reloading the row from the route keys.
-                    // That row was deleted above when those keys match the posted originals, so
-                    // Single then throws and the outer catch handles it.
+                    // The failed edit is shown again by reloading the kept row from the route keys.
                     data.VendorCommunityAds = dc.VendorCommunityAds.Single(x => x.VendorId == vendorId && x.CommunityId == communityId && x.AdsId == adsId);
                     data.VendorList = dc.Vendors.OrderBy(v => v.VendorName).ToList();
                     data.AdsList = dc.Ads.OrderBy(a => a.Type).ToList();
 
                     return View(data);
                 }
+                finally
+                {
+                    dc.Connection.Close();
+                }
 
-                // The same missing-field case applies as in Create, after the replacement row has
-                // been committed.
-                if (collection["IsRedirectToView"].Equals("true"))
+                // As in Create, a missing IsRedirectToView shows the form again after the
+                // replacement row has been committed.
+                if ("true".Equals(collection["IsRedirectToView"]))
                     return RedirectToAction("Index");
                 else
                     return Redirect(Request.RawUrl);
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
                 return View();
             }
         }
@@ -261,8 +274,9 @@ namespace MVCWeb.Controllers
 
                 return RedirectToAction("Index");
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
                 return View();
             }
         }

@@ -89,21 +89,21 @@ namespace MVCWeb.Controllers
                         // The bitmap is disposed before the file is deleted because System.Drawing
                         // keeps the source file locked while the image is open.
                         System.Drawing.Image img = new System.Drawing.Bitmap(fullPath);
+                        ImageFormat format = img.RawFormat;
 
                         System.Drawing.Image thumb = Helpers.ImageHelper.ResizeImage(img, maxWidth, maxHeight, Helpers.ImageResizeOption.MaintainAspectWidth);
                         img.Dispose();
 
                         if (System.IO.File.Exists(fullPath)) { System.IO.File.Delete(fullPath); }
-                        // Only .jpg, .png, .gif and .bmp are rewritten as thumbnails; any other
-                        // extension leaves the original deleted with no file saved. A name without
-                        // a dot makes Substring throw.
-                        string ext = file.FileName.Substring(file.FileName.LastIndexOf('.'));
+                        // Any other extension, or none, keeps the format the logo was read in.
+                        string ext = Path.GetExtension(file.FileName);
                         switch (ext.ToLower())
                         {
                             case ".jpg": thumb.Save(fullPath, ImageFormat.Jpeg); break;
                             case ".png": thumb.Save(fullPath, ImageFormat.Png); break;
                             case ".gif": thumb.Save(fullPath, ImageFormat.Gif); break;
                             case ".bmp": thumb.Save(fullPath, ImageFormat.Bmp); break;
+                            default: thumb.Save(fullPath, format); break;
                         }
                         thumb.Dispose();
 
@@ -112,7 +112,7 @@ namespace MVCWeb.Controllers
                     {
                         // Rethrown as a plain Exception, which the outer catch turns into the
                         // Create view again.
-                        throw new Exception("Error in create thumbnail: " + ex.Message);
+                        throw new Exception("Error in create thumbnail: " + ex.Message, ex);
                     }
 
                     // assign value to logo Url property
@@ -123,18 +123,18 @@ namespace MVCWeb.Controllers
                 dc.Vendors.InsertOnSubmit((Vendor)vendorToCreate);
                 dc.SubmitChanges();
 
-                // A missing IsRedirectToView field throws here and ends in the error view after
-                // the vendor was already saved.
-                if (collection["IsRedirectToView"].Equals("true"))
+                // Without IsRedirectToView the saved vendor's form is shown again, empty.
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
 
                 return Redirect(Request.RawUrl);
             }
-            catch
+            catch (Exception ex)
             {
-                return View();
+                ModelState.AddModelError("", ex.Message);
+                return View(vendorToCreate);
             }
         }
 
@@ -165,10 +165,6 @@ namespace MVCWeb.Controllers
                 {
                     HttpPostedFileBase file = Request.Files[fileName];
                     if (file.ContentLength == 0) { continue; }
-
-                    // delete the old one
-                    FileInfo deleteMe = new FileInfo(Server.MapPath("~/" + vendorToEdit.LogoUrl));
-                    if (deleteMe.Exists) { deleteMe.Delete(); }
 
                     string fLocation = "Uploads/Images/Vendors/";
                     string absFolder = AppDomain.CurrentDomain.BaseDirectory + fLocation;
@@ -204,26 +200,32 @@ namespace MVCWeb.Controllers
                     try
                     {
                         System.Drawing.Image img = new System.Drawing.Bitmap(fullPath);
+                        ImageFormat format = img.RawFormat;
 
                         System.Drawing.Image thumb = Helpers.ImageHelper.ResizeImage(img, maxWidth, maxHeight, Helpers.ImageResizeOption.MaintainAspectWidth);
                         img.Dispose();
 
                         if (System.IO.File.Exists(fullPath)) { System.IO.File.Delete(fullPath); }
-                        string ext = file.FileName.Substring(file.FileName.LastIndexOf('.'));
+                        string ext = Path.GetExtension(file.FileName);
                         switch (ext.ToLower())
                         {
                             case ".jpg": thumb.Save(fullPath, ImageFormat.Jpeg); break;
                             case ".png": thumb.Save(fullPath, ImageFormat.Png); break;
                             case ".gif": thumb.Save(fullPath, ImageFormat.Gif); break;
                             case ".bmp": thumb.Save(fullPath, ImageFormat.Bmp); break;
+                            default: thumb.Save(fullPath, format); break;
                         }
                         thumb.Dispose();
 
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception("Error in create thumbnail: " + ex.Message);
+                        throw new Exception("Error in create thumbnail: " + ex.Message, ex);
                     }
+
+                    // delete the old one
+                    FileInfo deleteMe = new FileInfo(Server.MapPath(vendorToEdit.LogoUrl));
+                    if (deleteMe.Exists) { deleteMe.Delete(); }
 
                     // assign value to logo Url property
                     _logoUrl = Url.Content("~/" + fLocation.Replace('\\', '/') + fName);
@@ -236,16 +238,17 @@ namespace MVCWeb.Controllers
                 vendorToEdit.LogoUrl = _logoUrl;
                 dc.SubmitChanges();
 
-                if (collection["IsRedirectToView"].Equals("true"))
+                if ("true".Equals(collection["IsRedirectToView"]))
                 {
                     return RedirectToAction("Index");
                 }
 
                 return Redirect(Request.RawUrl);
             }
-            catch
+            catch (Exception ex)
             {
-                return View();
+                ModelState.AddModelError("", ex.Message);
+                return View(vendorToEdit);
             }
         }
 
@@ -260,15 +263,19 @@ namespace MVCWeb.Controllers
             try
             {
                 // Single throws when the id is missing, which leads to the Delete view; the logo
-                // file stays on disk.
+                // file is removed with the vendor.
                 vendorToDelete = (Vendor)dc.Vendors.Single(v => v.VendorId == id);
                 dc.Vendors.DeleteOnSubmit(vendorToDelete);
                 dc.SubmitChanges();
 
+                FileInfo logo = new FileInfo(Server.MapPath(vendorToDelete.LogoUrl));
+                if (logo.Exists) { logo.Delete(); }
+
                 return RedirectToAction("Index");
             }
-            catch
+            catch (Exception ex)
             {
+                ModelState.AddModelError("", ex.Message);
                 return View();
             }
         }

@@ -60,35 +60,39 @@ namespace MVCWeb.Helpers
         public static bool SendMail(string from, string to, string cc, string bcc, string subject,string msg,MailPriority priority)
         {
             try {
-                MailMessage _message = new MailMessage();
-                // cc and bcc must not be null; an empty string skips them, otherwise each
-                // semicolon-separated entry must be a valid address.
-                if (cc.Length>0)
+                using (MailMessage _message = new MailMessage())
                 {
-                    string[] ccEMails = cc.Split(';');
-                    foreach (string m in ccEMails)
+                    // cc and bcc must not be null; an empty string skips them, otherwise each
+                    // semicolon-separated entry must be a valid address.
+                    if (cc.Length>0)
                     {
-                        _message.CC.Add(new MailAddress(m));
+                        string[] ccEMails = cc.Split(';');
+                        foreach (string m in ccEMails)
+                        {
+                            _message.CC.Add(new MailAddress(m));
+                        }
                     }
-                }
-                if (bcc.Length > 0)
-                {
-                    string[] bccEMails = bcc.Split(';');
-                    foreach(string m in bccEMails)
+                    if (bcc.Length > 0)
                     {
-                        _message.Bcc.Add(new MailAddress(m));
+                        string[] bccEMails = bcc.Split(';');
+                        foreach(string m in bccEMails)
+                        {
+                            _message.Bcc.Add(new MailAddress(m));
+                        }
                     }
-                }
-                _message.From = new MailAddress(from);
-                _message.To.Add(new MailAddress(to));
-                _message.Subject = subject;
-                _message.Body = msg;
-                _message.IsBodyHtml = true;
-                _message.Priority = priority;
+                    _message.From = new MailAddress(from);
+                    _message.To.Add(new MailAddress(to));
+                    _message.Subject = subject;
+                    _message.Body = msg;
+                    _message.IsBodyHtml = true;
+                    _message.Priority = priority;
 
-                SmtpClient client = new SmtpClient();
-                client.Send(_message);
-                return true;
+                    using (SmtpClient client = new SmtpClient())
+                    {
+                        client.Send(_message);
+                    }
+                    return true;
+                }
             }
             catch
             {

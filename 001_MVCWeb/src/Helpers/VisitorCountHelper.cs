@@ -59,13 +59,15 @@ namespace MVCWeb.Helpers
         /// </summary>
         public static void IncreaseCommunityVisitorCount(string userName)
         {
-            if (HttpContext.Current.User.IsInRole("Administrators"))
-            {
-                return;
-            }
-          
             try
             {
+                // The signing-in user is asked for by name: the request still carries the previous
+                // principal.
+                if (Roles.IsUserInRole(userName, "Administrators"))
+                {
+                    return;
+                }
+
                 HOACRMDataContext db = new HOACRMDataContext();
                 MembershipUser membershipUser = Membership.GetUser(userName);
                 Guid membershipId = new Guid(membershipUser.ProviderUserKey.ToString());

@@ -1,5 +1,6 @@
 <%@ Page Language="C#" MasterPageFile="~/Views/Shared/Site.Master" Inherits="System.Web.Mvc.ViewPage<Doc>" %>
 <asp:Content ContentPlaceHolderID="MainContent" runat="server">
+<%= Html.ValidationSummary() %>
 <form method="post" action="" enctype="multipart/form-data">
     <input type="hidden" name="CommunityId" value="<%= ViewData["CommunityId"] %>" />
     <p>Name: <%= Html.TextBox("Name", Model.Name) %></p>

@@ -1,5 +1,6 @@
 <%@ Page Language="C#" MasterPageFile="~/Views/Shared/Site.Master" Inherits="System.Web.Mvc.ViewPage" %>
 <asp:Content ContentPlaceHolderID="MainContent" runat="server">
 <p>The item could not be deleted.</p>
+<%= Html.ValidationSummary() %>
 <p><%= Html.ActionLink("Back to List", "Index") %></p>
 </asp:Content>

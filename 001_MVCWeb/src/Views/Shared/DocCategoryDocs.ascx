@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl<IEnumerable<DocCategory>>" %>
+<%= Html.ValidationSummary() %>
 <% foreach (var c in Model) { %>
     <h3><%= Html.Encode(c.Category) %></h3>
     <ul>

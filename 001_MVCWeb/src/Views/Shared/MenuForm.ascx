@@ -4,6 +4,7 @@
     var parents = vd != null && vd.Parents != null ? vd.Parents : new List<MVCWeb.Models.Menu>();
     var types = vd != null && vd.Types != null ? vd.Types : new List<MVCWeb.Models.Menu>();
     var communityId = vd != null && vd.Community != null ? vd.Community.CommunityId : m.CommunityId; %>
+<%= Html.ValidationSummary() %>
 <% if (vd != null && vd.Community != null) { %><p>Community: <%= Html.Encode(vd.Community.Name) %></p><% } %>
 <form method="post" action="">
     <input type="hidden" name="CommunityId" value="<%= communityId %>" />

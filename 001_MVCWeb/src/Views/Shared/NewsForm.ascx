@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl<MVCWeb.Models.ViewData.NewsNewViewData>" %>
+<%= Html.ValidationSummary() %>
 <% if (Model != null) { var n = Model.News; %>
 <form method="post" action="<%= ViewData["FormAction"] %>" enctype="multipart/form-data">
     <input type="hidden" name="CommunityId" value="<%= n.NewsId == 0 ? Session["CommunityId"] : n.CommunityId %>" />

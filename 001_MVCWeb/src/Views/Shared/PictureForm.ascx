@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl<EventPictureGallery>" %>
+<%= Html.ValidationSummary() %>
 <form method="post" action="" enctype="multipart/form-data">
     <p>Caption: <%= Html.TextBox("Caption", Model.Caption) %></p>
     <p>Picture: <input type="file" name="Picture" /></p>

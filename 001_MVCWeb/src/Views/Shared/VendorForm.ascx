@@ -1,4 +1,5 @@
 <%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl<Vendor>" %>
+<%= Html.ValidationSummary() %>
 <form method="post" action="" enctype="multipart/form-data">
     <p>Vendor name: <%= Html.TextBox("VendorName", Model == null ? "" : Model.VendorName) %></p>
     <p>Logo: <input type="file" name="Logo" /></p>
