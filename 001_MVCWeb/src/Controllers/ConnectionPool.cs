@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Web;
 using System.Data;
 using System.Data.SqlClient;
@@ -8,13 +9,13 @@ using System.Threading;
 namespace MVCWeb.Controllers
 {
     /// <summary>
-    /// Hands out one open SqlConnection per managed thread and keeps it for the life of the pool;
+    /// Hands out one open SqlConnection per managed thread and keeps it while the thread lives;
     /// a thread's connection is replaced only when it is no longer open.
     /// </summary>
     public class ConnectionPool
     {
         #region private member
-        private Dictionary<Int32, IDbConnection> threadConnectionMap;
+        private Dictionary<Thread, IDbConnection> threadConnectionMap;
         #endregion
 
         #region public property
@@ -27,23 +28,27 @@ namespace MVCWeb.Controllers
                 // not thread-safe.
                 lock (threadConnectionMap)
                 {
-                    Int32 threadId = Thread.CurrentThread.ManagedThreadId;
+                    Thread thread = Thread.CurrentThread;
                     IDbConnection connection = null;
-                    if (threadConnectionMap.ContainsKey(threadId) && threadConnectionMap[threadId].State == ConnectionState.Open)
+                    if (threadConnectionMap.ContainsKey(thread) && threadConnectionMap[thread].State == ConnectionState.Open)
                     {
-                        connection = threadConnectionMap[threadId];
+                        connection = threadConnectionMap[thread];
                     }
                     else
                     {
-                        // A broken or closed connection of this thread is released and replaced.
-                        if (threadConnectionMap.ContainsKey(threadId))
-                            threadConnectionMap[threadId].Dispose();
+                        // The connections of threads that have ended, and a broken or closed one of
+                        // this thread, are released.
+                        foreach (Thread released in threadConnectionMap.Keys.Where(t => !t.IsAlive || t == thread).ToList())
+                        {
+                            threadConnectionMap[released].Dispose();
+                            threadConnectionMap.Remove(released);
+                        }
 
                         // Opened before being stored, so every connection in the map is already
                         // open when first returned.
                         connection = new SqlConnection(ConnectionString);
                         connection.Open();
-                        threadConnectionMap[threadId] = connection;
+                        threadConnectionMap.Add(thread, connection);
                     }
 
                     return connection;
@@ -55,7 +60,7 @@ namespace MVCWeb.Controllers
         #region ctor
         public ConnectionPool(string connectionString)
         {
-            threadConnectionMap = new Dictionary<Int32, IDbConnection>();
+            threadConnectionMap = new Dictionary<Thread, IDbConnection>();
             this.ConnectionString = connectionString;
         }
         #endregion
