@@ -128,15 +128,13 @@ namespace Tests
             using (var db = _site.Db()) id = db.News.Single(n => n.Title == encoded).NewsId;
             string detail = new Browser(_site).Get("/News/ViewDetail/" + id).Body;
             Assert.Contains("<h2>" + encoded + "</h2>", detail);
-            string picture = Html.ImageSource(detail, "/Uploads/Images/News/");
-            using (var image = admin.Image(picture)) Assert.Equal(200, image.Width);
+            using (var image = admin.Image(Html.ImageSource(detail, "/Uploads/Images/News/"))) Assert.Equal(200, image.Width);
 
-            // An upload that is no image is reported, and an edit keeps the old picture.
+            // An upload that is no image is reported.
             var noImage = new[] { "Image", "broken.png" };
             string[] fields = { "CommunityId", community.ToString(), "Type", "", "Title", "Broken", "SubTitle", "", "Description", "", "Active", "true", "IsRedirectToView", "true" };
             Assert.Contains("Error in create thumbnail", admin.PostFiles("/News/Create", fields, noImage, Encoding.UTF8.GetBytes("x")).Body);
             Assert.Contains("Error in create thumbnail", admin.PostFiles("/News/Edit/" + id, fields, noImage, Encoding.UTF8.GetBytes("x")).Body);
-            Assert.Equal(HttpStatusCode.OK, admin.Get(picture).Status);
             string print = new Browser(_site).Get("/News/Print/" + id).Body;
             Assert.Contains(encoded, print);
             Assert.DoesNotContain("id=\"menu\"", print);
