@@ -118,12 +118,9 @@ namespace MVCWeb.Controllers {
 					return Redirect(Request.RawUrl);
 				}
 			} catch (System.Exception ex) {
+				// The form is shown again as Edit shows it, with the error.
 				ModelState.AddModelError("", ex.Message);
-				var vd = new MenuNewViewData();
-				vd.Menu = dc.Menus.Single(x => x.MenuId == id);
-				vd.Parents = dc.Menus.Where(m => (m.CommunityId == 0 || m.CommunityId == null) && (m.ParentMenuId == 0 || m.ParentMenuId == null)).OrderBy(x => x.MenuName).ToList();
-				vd.Types = dc.Menus.GroupBy(e => e.Type).Select(g => g.First()).ToList();
-				return View(vd);
+				return Edit(id);
 			}
 		}
 

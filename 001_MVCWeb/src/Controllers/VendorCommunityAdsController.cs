@@ -117,13 +117,14 @@ namespace MVCWeb.Controllers
                 if (Session["CommunityId"] == null)
                     return RedirectToAction("Index", "SelectCommunity", new { returnUrl = Request.RawUrl });
 
+                int sessionCommunityId = Convert.ToInt32(Session["CommunityId"]);
+
                 try
                 {
                     // Single throws both when no row matches and when several match; either
                     // exception lands in the empty catch below and the insert goes ahead, so this
                     // branch only runs when exactly one matching row exists. The check uses the
                     // session community, which the insert below stores.
-                    int sessionCommunityId = Convert.ToInt32(Session["CommunityId"]);
                     VendorCommunityAds vendorCommunityAdsCheck = dc.VendorCommunityAds.Single(x => x.VendorId == vendorCommunityAdsToCreate.VendorId && x.CommunityId == sessionCommunityId && x.AdsId == vendorCommunityAdsToCreate.AdsId);
                     if (vendorCommunityAdsCheck != null)
                     {
@@ -142,7 +143,7 @@ namespace MVCWeb.Controllers
 
                 // The community always comes from the session, overriding any CommunityId bound
                 // from the form, so a link created here belongs to the selected community.
-                vendorCommunityAdsToCreate.CommunityId = Convert.ToInt32(Session["CommunityId"]);
+                vendorCommunityAdsToCreate.CommunityId = sessionCommunityId;
                 dc.VendorCommunityAds.InsertOnSubmit(vendorCommunityAdsToCreate);
                 dc.SubmitChanges();
 
