@@ -15,7 +15,7 @@ namespace MVCWeb.Controllers
 {
     public class DocController : BaseController
     {
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
 
         public ActionResult Index()
         {
@@ -41,7 +41,7 @@ namespace MVCWeb.Controllers
             return View();
         }
 
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult IndexCommunityDoc()
         {
             if (Session["CommunityId"] == null)
@@ -56,7 +56,7 @@ namespace MVCWeb.Controllers
             return View(model);
         }
 
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult IndexOfLegislative()
         {
             IQueryable<IGrouping<DocCategory, Doc>> query = from x in dc.Docs
@@ -78,20 +78,20 @@ namespace MVCWeb.Controllers
             return View(categories.ToList());
         }
 
-        [AuthorizeAttribute]
+        [Authorize]
         public ActionResult Details(int id)
         {
             var model = dc.Docs.First(x => x.DocId == id);
             return View(model);
         }
 
-        [AuthorizeAttribute]
+        [Authorize]
         public ActionResult Download(string path)
         {
             return RedirectToAction("Index");
         }
 
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult Create()
         {
             if (Session["CommunityId"] == null)
@@ -116,7 +116,7 @@ namespace MVCWeb.Controllers
             return View(viewData);
         }
 
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult CreateLegislativeDoc()
         {
             DocumentNewViewData viewData = new DocumentNewViewData();
@@ -128,7 +128,7 @@ namespace MVCWeb.Controllers
         }
 
         [AcceptVerbs(HttpVerbs.Post)]
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult CreateLegislativeDoc(Doc documentToCreate, FormCollection collection)
         {
             try
@@ -198,7 +198,7 @@ namespace MVCWeb.Controllers
             }
         }
 
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult EditLegislativeDoc(int? id)
         {
             DocumentNewViewData viewData = new DocumentNewViewData();
@@ -211,7 +211,7 @@ namespace MVCWeb.Controllers
         }
 
         [AcceptVerbs(HttpVerbs.Post)]
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult EditLegislativeDoc(int id, FormCollection collection)
         {
             try
@@ -292,7 +292,7 @@ namespace MVCWeb.Controllers
         }
 
         [AcceptVerbs(HttpVerbs.Post)]
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult Create(Doc doc, FormCollection collection)
         {
             try
@@ -382,7 +382,7 @@ namespace MVCWeb.Controllers
             }
         }
 
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult Edit(int? id)
         {
             Doc doc = dc.Docs.First(x => x.DocId == id);
@@ -403,7 +403,7 @@ namespace MVCWeb.Controllers
         }
 
         [AcceptVerbs(HttpVerbs.Post)]
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult Edit(int id, FormCollection collection)
         {
             try
@@ -513,7 +513,7 @@ namespace MVCWeb.Controllers
         }
 
         [AcceptVerbs(HttpVerbs.Post)]
-        [AuthorizeAttribute(Roles = "Administrators")]
+        [Authorize(Roles = "Administrators")]
         public ActionResult Delete(int id)
         {
             try
@@ -535,7 +535,7 @@ namespace MVCWeb.Controllers
             }
         }
 
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         [CompressFilter]
         public ActionResult List(int categoryId)
         {
@@ -609,7 +609,7 @@ namespace MVCWeb.Controllers
         }
 
         [AcceptVerbs(HttpVerbs.Post)]
-        [AuthorizeAttribute(Roles = "Administrators, PropertyManagers")]
+        [Authorize(Roles = "Administrators, PropertyManagers")]
         public ActionResult ChangeStatus(int id)
         {
             Doc doc = dc.Docs.First(x => x.DocId == id);

@@ -9,7 +9,7 @@ using MVCWeb.Models.ViewData;
 namespace MVCWeb.Controllers {
 
 	public class MenuController : BaseController {
-		[AuthorizeAttribute(Roles = "Administrators")]
+		[Authorize(Roles = "Administrators")]
 		public ActionResult Index() {
 			//显示菜单内容
 			IList<Menu> menus = new List<Menu>(); ;
@@ -34,7 +34,7 @@ namespace MVCWeb.Controllers {
 			return View(menus);
 		}
 
-		[AuthorizeAttribute(Roles = "Administrators")]
+		[Authorize(Roles = "Administrators")]
 		public ActionResult Create() {
 			var vd = new MenuNewViewData();
 			vd.Menu = new Menu();
@@ -46,8 +46,8 @@ namespace MVCWeb.Controllers {
 			return View(vd);
 		}
 
-		[AuthorizeAttribute(Roles = "Administrators")]
-		[AcceptVerbsAttribute(HttpVerbs.Post)]
+		[Authorize(Roles = "Administrators")]
+		[AcceptVerbs(HttpVerbs.Post)]
 		public ActionResult Create(Menu menu, FormCollection collection) {
 			try {
 				// Any IsRoot value other than "false" makes this a root entry, stored as
@@ -79,7 +79,7 @@ namespace MVCWeb.Controllers {
 			}
 		}
 
-		[AuthorizeAttribute(Roles = "Administrators")]
+		[Authorize(Roles = "Administrators")]
 		public ActionResult Edit(int id) {
 			var vd = new MenuNewViewData();
 			vd.Menu = dc.Menus.Single(x => x.MenuId == id);
@@ -89,8 +89,8 @@ namespace MVCWeb.Controllers {
 		}
 
 		//Post:编辑菜单方法
-		[AuthorizeAttribute(Roles = "Administrators")]
-		[AcceptVerbsAttribute(HttpVerbs.Post)]
+		[Authorize(Roles = "Administrators")]
+		[AcceptVerbs(HttpVerbs.Post)]
 		public ActionResult Edit(int id, Menu menu, FormCollection collection) {
 			try {
 				var m = dc.Menus.First(x => x.MenuId == id);
@@ -124,8 +124,8 @@ namespace MVCWeb.Controllers {
 			}
 		}
 
-		[AcceptVerbsAttribute(HttpVerbs.Post)]
-		[AuthorizeAttribute(Roles = "Administrators")]
+		[AcceptVerbs(HttpVerbs.Post)]
+		[Authorize(Roles = "Administrators")]
 		public ActionResult Delete(int id) {
 			try {
 				//单条删除
