@@ -50,7 +50,7 @@ namespace MVCWeb.Controllers
         {
             try
             {
-                dc.Ads.InsertOnSubmit((Ads)adsToCreate);
+                dc.Ads.InsertOnSubmit(adsToCreate);
                 dc.SubmitChanges();
 
                 // Without IsRedirectToView the saved ad's form is shown again, empty.

@@ -69,7 +69,7 @@ namespace MVCWeb.Controllers
             foreach (var item in result)
             {
                 DocCategory dc = new DocCategory();
-                dc.Category = Convert.ToString(item.Category.Category);
+                dc.Category = item.Category.Category;
                 dc.DocCategoryId = item.Category.DocCategoryId;
                 dc.Docs = item.Category.Docs;
                 categories.Add(dc);
@@ -103,7 +103,7 @@ namespace MVCWeb.Controllers
             DocumentNewViewData viewData = new DocumentNewViewData();
             IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c=>c.Category).ToList();
 
-            IList<DocCategory> parentCateories = (IList<DocCategory>)cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> parentCateories = cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
             viewData.Categories = parentCateories;
             CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
             ViewData["DocCategoryId"] = cascadingSelectList;
@@ -364,7 +364,7 @@ namespace MVCWeb.Controllers
                 {
                     DocumentNewViewData viewData = new DocumentNewViewData();
                     IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-                    IList<DocCategory> parentCateories = (IList<DocCategory>)cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+                    IList<DocCategory> parentCateories = cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
                     viewData.Categories = parentCateories;
                     CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
                     ViewData["DocCategoryId"] = cascadingSelectList;
@@ -389,7 +389,7 @@ namespace MVCWeb.Controllers
 
             List<DocCategory> items = dc.DocCategories.Where(c => c.DocCategoryId != 1).ToList();
             IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-            IList<DocCategory> parentCateories = (IList<DocCategory>)cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> parentCateories = cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
 
             SelectList selectParentList = new SelectList(parentCateories, "DocCategoryId", "Category", doc.DocCategory.ParentDocCategoryId == 0 || doc.DocCategory.ParentDocCategoryId == null ? doc.DocCategory.DocCategoryId : doc.DocCategory.ParentDocCategoryId);
 
@@ -508,7 +508,7 @@ namespace MVCWeb.Controllers
             catch (Exception ex)
             {
                 ModelState.AddModelError("", ex.Message);
-                return Edit((int?)id);
+                return Edit(id);
             }
         }
 

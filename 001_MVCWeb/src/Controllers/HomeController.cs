@@ -274,7 +274,7 @@ namespace MVCWeb.Controllers
             ViewData["CommunityId"] = communityId;
 
             HomeOwnerInformation homeOwner = new HomeOwnerInformation();
-            homeOwner.CompanyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]); ;
+            homeOwner.CompanyId = Convert.ToInt32(ConfigurationManager.AppSettings["CompanyId"]);
             // A 0 here means no community could be resolved for the signed-in user.
             homeOwner.CommunityId = communityId;
             homeOwner.FullName = collection["FullName"];

@@ -12,7 +12,7 @@ namespace MVCWeb.Controllers {
 		[Authorize(Roles = "Administrators")]
 		public ActionResult Index() {
 			//显示菜单内容
-			IList<Menu> menus = new List<Menu>(); ;
+			IList<Menu> menus = new List<Menu>();
 			// Site-wide menus are those with CommunityId null or 0; both values mean "no
 			// community".
 			var menusSource = dc.Menus.Where(m => m.CommunityId == null || m.CommunityId == 0).OrderBy(m => m.MenuName).ToList();
@@ -57,7 +57,7 @@ namespace MVCWeb.Controllers {
 				}
 				// A typed new type takes precedence over the selected one.
 				if (!string.IsNullOrEmpty(collection["NewType"])) {
-					menu.Type = (System.Convert.ToString(collection["NewType"]));
+					menu.Type = collection["NewType"];
 				}
 				dc.Menus.InsertOnSubmit(menu);
 				dc.SubmitChanges();
@@ -98,7 +98,7 @@ namespace MVCWeb.Controllers {
 					menu.ParentMenuId = 0;
 				}
 				if (!string.IsNullOrEmpty(collection["NewType"])) {
-					menu.Type = (System.Convert.ToString(collection["NewType"]));
+					menu.Type = collection["NewType"];
 				}
 				m.MenuName = menu.MenuName;
 				m.ParentMenuId = menu.ParentMenuId;

@@ -120,7 +120,7 @@ namespace MVCWeb.Controllers
                 
                 }
 
-                dc.Vendors.InsertOnSubmit((Vendor)vendorToCreate);
+                dc.Vendors.InsertOnSubmit(vendorToCreate);
                 dc.SubmitChanges();
 
                 // Without IsRedirectToView the saved vendor's form is shown again, empty.
@@ -156,7 +156,7 @@ namespace MVCWeb.Controllers
             {
                 // The posted vendor is replaced by the tracked entity so UpdateModel changes are
                 // picked up by SubmitChanges.
-                vendorToEdit = (Vendor)dc.Vendors.Single(v => v.VendorId == id);
+                vendorToEdit = dc.Vendors.Single(v => v.VendorId == id);
 
                 // Keeps the current logo URL when no new file is uploaded.
                 string _logoUrl = vendorToEdit.LogoUrl; // old thumbnail url
@@ -264,7 +264,7 @@ namespace MVCWeb.Controllers
             {
                 // Single throws when the id is missing, which leads to the Delete view; the logo
                 // file is removed with the vendor.
-                vendorToDelete = (Vendor)dc.Vendors.Single(v => v.VendorId == id);
+                vendorToDelete = dc.Vendors.Single(v => v.VendorId == id);
                 dc.Vendors.DeleteOnSubmit(vendorToDelete);
                 dc.SubmitChanges();
 
