@@ -256,13 +256,13 @@ namespace MVCWeb.Controllers
                 string newLoginId = collection["NewUserId"];
                 string newManagerId = collection["NewManagerId"];
 
-                MVCWeb.Models.User xuser = null;
-                MVCWeb.Models.User yuser = null;
+                MVCWeb.Models.User existingUser = null;
+                MVCWeb.Models.User existingManager = null;
 
                 if (newLoginId.Length > 0)
                 {
-                    xuser = dc.Users.SingleOrDefault(u => u.LogInID == newLoginId);
-                    if (xuser != null)
+                    existingUser = dc.Users.SingleOrDefault(u => u.LogInID == newLoginId);
+                    if (existingUser != null)
                     {
                         ModelState.AddModelError("", "New User Login Id has been exists");
                     }
@@ -270,8 +270,8 @@ namespace MVCWeb.Controllers
 
                 if (newManagerId.Length > 0)
                 {
-                    yuser = dc.Users.SingleOrDefault(u => u.LogInID == newManagerId);
-                    if(yuser != null)
+                    existingManager = dc.Users.SingleOrDefault(u => u.LogInID == newManagerId);
+                    if(existingManager != null)
                     {
                         ModelState.AddModelError("", "New Manager Login Id has been exists");
                     }
@@ -474,13 +474,13 @@ namespace MVCWeb.Controllers
                 string newUserPassword = collection["NewUserPassword"];
                 string newManagerPassword = collection["NewManagerPassword"];
 
-                MVCWeb.Models.User xuser = null;
-                MVCWeb.Models.User yuser = null;
+                MVCWeb.Models.User existingUser = null;
+                MVCWeb.Models.User existingManager = null;
 
                 if (newLoginId.Length > 0)
                 {
-                    xuser = dc.Users.SingleOrDefault(u => u.LogInID == newLoginId);
-                    if (xuser != null)
+                    existingUser = dc.Users.SingleOrDefault(u => u.LogInID == newLoginId);
+                    if (existingUser != null)
                     {
                         ModelState.AddModelError("", "New User Login Id has been exists");
                     }
@@ -488,8 +488,8 @@ namespace MVCWeb.Controllers
 
                 if (newManagerId.Length > 0)
                 {
-                    yuser = dc.Users.SingleOrDefault(u => u.LogInID == newManagerId);
-                    if (yuser != null)
+                    existingManager = dc.Users.SingleOrDefault(u => u.LogInID == newManagerId);
+                    if (existingManager != null)
                     {
                         ModelState.AddModelError("", "New Manager Login Id has been exists");
                     }

@@ -634,16 +634,16 @@ namespace MVCWeb.Controllers
             {
 
 
-                var eventAttendantx = dc.EventAttendants.Where(x => x.EventId == id).ToList();
-                var listx = new ArrayList();
+                var eventAttendants = dc.EventAttendants.Where(x => x.EventId == id).ToList();
+                var list = new ArrayList();
 
 
-                foreach (var item in eventAttendantx)
+                foreach (var item in eventAttendants)
                 {
                     var user = dc.Users.Single(x => x.UserId == item.AttendentUserId);
-                    listx.Add(user.UserId);
+                    list.Add(user.UserId);
                 }
-                ViewData["AttenderUsers"] = new MultiSelectList(dc.Users.ToList(), "UserId", "LogInID", listx);
+                ViewData["AttenderUsers"] = new MultiSelectList(dc.Users.ToList(), "UserId", "LogInID", list);
                 return View();
             }
         }

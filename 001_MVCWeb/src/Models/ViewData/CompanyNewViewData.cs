@@ -8,20 +8,20 @@ namespace MVCWeb.Models.ViewData
     /// </summary>
     public class CompanyNewViewData : ViewDataBase
     {
-        private Company _oCompany;
-        private IList<User> _datUsers;
+        private Company _company;
+        private IList<User> _users;
 
         #region Accessors
 
         public Company Company
         {
-            set { _oCompany = value; }
-            get { return _oCompany; }
+            set { _company = value; }
+            get { return _company; }
         }
         public IList<User> Users
         {
-            set { _datUsers = value; }
-            get { return _datUsers; }
+            set { _users = value; }
+            get { return _users; }
         }
 
         #endregion
