@@ -68,11 +68,11 @@ namespace MVCWeb.Controllers
             IList<DocCategory> categories = new List<DocCategory>();
             foreach (var item in result)
             {
-                DocCategory dc = new DocCategory();
-                dc.Category = item.Category.Category;
-                dc.DocCategoryId = item.Category.DocCategoryId;
-                dc.Docs = item.Category.Docs;
-                categories.Add(dc);
+                DocCategory category = new DocCategory();
+                category.Category = item.Category.Category;
+                category.DocCategoryId = item.Category.DocCategoryId;
+                category.Docs = item.Category.Docs;
+                categories.Add(category);
             }
 
             return View(categories.ToList());
@@ -101,11 +101,11 @@ namespace MVCWeb.Controllers
             ViewData["CommunityId"] = communityId;
 
             DocumentNewViewData viewData = new DocumentNewViewData();
-            IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c=>c.Category).ToList();
+            IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c=>c.Category).ToList();
 
-            IList<DocCategory> parentCateories = cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
-            viewData.Categories = parentCateories;
-            CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
+            IList<DocCategory> parentCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            viewData.Categories = parentCategories;
+            CascadingSelectList cascadingSelectList = new CascadingSelectList(categories, "ParentDocCategoryId", "DocCategoryId", "Category");
             ViewData["DocCategoryId"] = cascadingSelectList;
 
             viewData.Communities = (from c in dc.Communities
@@ -363,10 +363,10 @@ namespace MVCWeb.Controllers
                 else
                 {
                     DocumentNewViewData viewData = new DocumentNewViewData();
-                    IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-                    IList<DocCategory> parentCateories = cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
-                    viewData.Categories = parentCateories;
-                    CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
+                    IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+                    IList<DocCategory> parentCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+                    viewData.Categories = parentCategories;
+                    CascadingSelectList cascadingSelectList = new CascadingSelectList(categories, "ParentDocCategoryId", "DocCategoryId", "Category");
                     ViewData["DocCategoryId"] = cascadingSelectList;
                     viewData.Document = new Doc();
                     return View(viewData);
@@ -387,15 +387,14 @@ namespace MVCWeb.Controllers
         {
             Doc doc = dc.Docs.First(x => x.DocId == id);
 
-            List<DocCategory> items = dc.DocCategories.Where(c => c.DocCategoryId != 1).ToList();
-            IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-            IList<DocCategory> parentCateories = cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> parentCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
 
-            SelectList selectParentList = new SelectList(parentCateories, "DocCategoryId", "Category", doc.DocCategory.ParentDocCategoryId == 0 || doc.DocCategory.ParentDocCategoryId == null ? doc.DocCategory.DocCategoryId : doc.DocCategory.ParentDocCategoryId);
+            SelectList selectParentList = new SelectList(parentCategories, "DocCategoryId", "Category", doc.DocCategory.ParentDocCategoryId == 0 || doc.DocCategory.ParentDocCategoryId == null ? doc.DocCategory.DocCategoryId : doc.DocCategory.ParentDocCategoryId);
 
             ViewData["ParentCategoryId"] = selectParentList;
 
-            CascadingSelectList cascadingSelectList = new CascadingSelectList(cateories, "ParentDocCategoryId", "DocCategoryId", "Category");
+            CascadingSelectList cascadingSelectList = new CascadingSelectList(categories, "ParentDocCategoryId", "DocCategoryId", "Category");
             ViewData["DocCategoryId"] = cascadingSelectList;
             CommunityDoc cDoc = dc.CommunityDocs.Single(x => x.DocId == doc.DocId);
             ViewData["CommunityId"] = cDoc.CommunityId;
@@ -483,15 +482,14 @@ namespace MVCWeb.Controllers
                 {
                     Doc doc = dc.Docs.First(x => x.DocId == id);
 
-                    List<DocCategory> items = dc.DocCategories.Where(c => c.DocCategoryId != 1).ToList();
                     List<DocCategory> orderedItems = new List<DocCategory>();
 
-                    IList<DocCategory> cateories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+                    IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
 
-                    foreach (DocCategory item in cateories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList())
+                    foreach (DocCategory item in categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList())
                     {
                         orderedItems.Add(item);
-                        foreach (DocCategory childItem in cateories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
+                        foreach (DocCategory childItem in categories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                         {
                             childItem.Category = "-- " + childItem.Category;
                             orderedItems.Add(childItem);
@@ -584,15 +582,15 @@ namespace MVCWeb.Controllers
             {
                 try
                 {
-                    DocCategory dc = new DocCategory();
-                    dc.Category = item.Category.Category;
-                    dc.DocCategoryId = item.Category.DocCategoryId;
-                    dc.ParentDocCategoryId = item.Category.ParentDocCategoryId;
+                    DocCategory category = new DocCategory();
+                    category.Category = item.Category.Category;
+                    category.DocCategoryId = item.Category.DocCategoryId;
+                    category.ParentDocCategoryId = item.Category.ParentDocCategoryId;
                     foreach (Doc aDoc in item.Docs)
                     {
-                        dc.Docs.Add(aDoc);
+                        category.Docs.Add(aDoc);
                     }
-                    categories.Add(dc);
+                    categories.Add(category);
                 }
                 catch (Exception ex)
                 {
