@@ -38,18 +38,18 @@ namespace MVCWeb.Controllers
             IList<Menu> menus = new List<Menu>();
             // Every entry of the community's main menu is loaded once; roots and children are then
             // picked from this list in memory instead of querying per root.
-            IList<Menu> level1Menus = dc.Menus
+            IList<Menu> menusSource = dc.Menus
                 .Where(m => m.Type == "CommunityMenu" && m.CommunityId == communityId)
                 .OrderBy(m => m.MenuName)
                 .ToList();
 
             // Roots are entries whose ParentMenuId is 0 or null; both mean "no parent", since
             // saving a root writes 0 while older rows may hold null.
-            IList<Menu> level2Menus = level1Menus
+            IList<Menu> rootMenus = menusSource
                 .Where(m => m.ParentMenuId == 0 || m.ParentMenuId == null).OrderBy(m => m.MenuName)
                 .ToList();
             
-            foreach (Menu item in level2Menus)
+            foreach (Menu item in rootMenus)
             {
                 // MenuName is changed on the loaded entity only for display; nothing here calls
                 // SubmitChanges, so the bold markup is not stored.
@@ -57,9 +57,9 @@ namespace MVCWeb.Controllers
                 menus.Add(item);
                 // Only direct children of each root are listed, giving two levels. An entry whose
                 // parent is itself a child, or whose parent is missing, is left out of the list.
-                IList<Menu> level3Menus = level1Menus.Where(m => m.ParentMenuId == item.MenuId).OrderBy(m => m.MenuName).ToList();
+                IList<Menu> subMenus = menusSource.Where(m => m.ParentMenuId == item.MenuId).OrderBy(m => m.MenuName).ToList();
 
-                foreach (Menu m in level3Menus)  
+                foreach (Menu m in subMenus)  
                 {
                     m.MenuName = "-- " + m.MenuName;
                     menus.Add(m);
@@ -82,22 +82,22 @@ namespace MVCWeb.Controllers
             IList<Menu> menus = new List<Menu>();
             // Contains matches any Type with "BoardMenu" in it, so board entries of several kinds
             // share this list.
-            IList<Menu> level1Menus = dc.Menus
+            IList<Menu> menusSource = dc.Menus
                 .Where(m => m.Type.Contains("BoardMenu") && m.CommunityId == communityId)
                 .OrderBy(m => m.MenuName)
                 .ToList();
 
-            IList<Menu> level2Menus = level1Menus
+            IList<Menu> rootMenus = menusSource
                 .Where(m => m.ParentMenuId == 0 || m.ParentMenuId == null).OrderBy(m => m.MenuName)
                 .ToList();
             
-            foreach (Menu item in level2Menus)
+            foreach (Menu item in rootMenus)
             {
                 item.MenuName = "<b>" + item.MenuName + "</b>";
                 menus.Add(item);
-                IList<Menu> level3Menus = level1Menus.Where(m => m.ParentMenuId == item.MenuId).OrderBy(m => m.MenuName).ToList();
+                IList<Menu> subMenus = menusSource.Where(m => m.ParentMenuId == item.MenuId).OrderBy(m => m.MenuName).ToList();
 
-                foreach (Menu m in level3Menus)  
+                foreach (Menu m in subMenus)  
                 {
                     m.MenuName = "-- " + m.MenuName;
                     menus.Add(m);

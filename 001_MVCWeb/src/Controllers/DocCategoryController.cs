@@ -23,18 +23,18 @@ namespace MVCWeb.Controllers
             IList<DocCategory> indentedCategories = new List<DocCategory>();
             // Category 1 is always left out of the list. Top-level categories are those whose
             // parent is 0 or null.
-            IList<DocCategory> rootCategories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
             // Only two levels are shown. A category whose parent is itself a child never appears.
-            IList<DocCategory> unsortedCategories = rootCategories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> rootCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
             
-            foreach(DocCategory item in unsortedCategories)
+            foreach(DocCategory item in rootCategories)
             {
                 // This edits the Category text of entities the context is tracking. No
                 // SubmitChanges may run on this context after this point, or the bold tags and "--
                 // " prefixes would be saved.
                 item.Category = "<b>" + item.Category + "</b>";
                 indentedCategories.Add(item);
-                foreach (DocCategory category in rootCategories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
+                foreach (DocCategory category in categories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                 {
                     category.Category = "-- " + category.Category;
                     indentedCategories.Add(category);
@@ -57,13 +57,13 @@ namespace MVCWeb.Controllers
         public ActionResult Create()
         {
             IList<DocCategory> indentedCategories = new List<DocCategory>();
-            IList<DocCategory> rootCategories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-            IList<DocCategory> unsortedCategories = rootCategories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> rootCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
 
-            foreach (DocCategory item in unsortedCategories)
+            foreach (DocCategory item in rootCategories)
             {
                 indentedCategories.Add(item);
-                foreach (DocCategory category in rootCategories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
+                foreach (DocCategory category in categories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                 {
                     // This changes the tracked entity's name for display only. The same rule
                     // holds: nothing may be submitted on this context afterwards.
@@ -135,13 +135,13 @@ namespace MVCWeb.Controllers
             catch
             {
                 IList<DocCategory> indentedCategories = new List<DocCategory>();
-                IList<DocCategory> rootCategories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-                IList<DocCategory> unsortedCategories = rootCategories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+                IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+                IList<DocCategory> rootCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
 
-                foreach (DocCategory item in unsortedCategories)
+                foreach (DocCategory item in rootCategories)
                 {
                     indentedCategories.Add(item);
-                    foreach (DocCategory c in rootCategories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
+                    foreach (DocCategory c in categories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                     {
                         // The catch runs after SubmitChanges may have failed. The renamed entities
                         // must not be submitted again.
@@ -167,13 +167,13 @@ namespace MVCWeb.Controllers
             DocCategoryNewViewData viewData = new DocCategoryNewViewData();
 
             IList<DocCategory> indentedCategories = new List<DocCategory>();
-            IList<DocCategory> rootCategories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-            IList<DocCategory> unsortedCategories = rootCategories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+            IList<DocCategory> rootCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
 
-            foreach (DocCategory item in unsortedCategories)
+            foreach (DocCategory item in rootCategories)
             {
                 indentedCategories.Add(item);
-                foreach (DocCategory category in rootCategories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
+                foreach (DocCategory category in categories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                 {
                     indentedCategories.Add(new DocCategory { DocCategoryId = category.DocCategoryId, Category = "-- " + category.Category });
                 }
@@ -225,13 +225,13 @@ namespace MVCWeb.Controllers
             catch
             {
                 IList<DocCategory> indentedCategories = new List<DocCategory>();
-                IList<DocCategory> rootCategories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
-                IList<DocCategory> unsortedCategories = rootCategories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
+                IList<DocCategory> categories = dc.DocCategories.Where(c => c.DocCategoryId != 1).OrderBy(c => c.Category).ToList();
+                IList<DocCategory> rootCategories = categories.Where(c => c.ParentDocCategoryId == 0 || c.ParentDocCategoryId == null).OrderBy(c => c.Category).ToList();
 
-                foreach (DocCategory item in unsortedCategories)
+                foreach (DocCategory item in rootCategories)
                 {
                     indentedCategories.Add(item);
-                    foreach (DocCategory c in rootCategories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
+                    foreach (DocCategory c in categories.Where(c => c.ParentDocCategoryId == item.DocCategoryId).OrderBy(c => c.Category).ToList())
                     {
                         indentedCategories.Add(new DocCategory { DocCategoryId = c.DocCategoryId, Category = "-- " + c.Category });
                     }
