@@ -117,34 +117,34 @@ namespace ShadowResizer {
             // Starts at 1 because args[0] is the image path; unknown arguments are silently
             // ignored.
             for (int i = 1; i < args.Length; i++) {
-                string[] strArray;
-                string[] strArray2;
-                string[] strArray3;
+                string[] widthParts;
+                string[] heightParts;
+                string[] saveAsParts;
 
                 string lowerCase = args[i].ToLower();
                 if (lowerCase.StartsWith("-width=")) {      // width of thumbnail
-                    strArray = lowerCase.Split(new char[] { '=' });
+                    widthParts = lowerCase.Split(new char[] { '=' });
                     try {
                         // Any parse failure, including a missing value or a number past int range,
                         // ends reading at once with an error message; a later repeat of the same
                         // option overwrites an earlier one.
-                        width = int.Parse(strArray[1]);
+                        width = int.Parse(widthParts[1]);
                     } catch {
-                        return "invalid width: " + ((strArray.Length > 1) ? strArray[1] : "");
+                        return "invalid width: " + ((widthParts.Length > 1) ? widthParts[1] : "");
                     }
                 } else if (lowerCase.StartsWith("-height=")) {      // height of thumbnail
-                    strArray2 = lowerCase.Split(new char[] { '=' });
+                    heightParts = lowerCase.Split(new char[] { '=' });
                     try {
-                        height = int.Parse(strArray2[1]);
+                        height = int.Parse(heightParts[1]);
                     } catch {
-                        return "invalid height: " + ((strArray2.Length > 1) ? strArray2[1] : "");
+                        return "invalid height: " + ((heightParts.Length > 1) ? heightParts[1] : "");
                     }
                 } else if (lowerCase.StartsWith("-saveas=")) {      // path and filename to save new image as
                     // The path is taken from the argument as given, split only at the first
                     // '=', so its case and any later '=' are kept.
-                    strArray3 = args[i].Split(new char[] { '=' }, 2);
-                    if (strArray3.Length > 1)
-                        saveAsPath = strArray3[1];
+                    saveAsParts = args[i].Split(new char[] { '=' }, 2);
+                    if (saveAsParts.Length > 1)
+                        saveAsPath = saveAsParts[1];
 
                 }
             }
