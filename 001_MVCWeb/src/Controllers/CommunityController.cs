@@ -339,7 +339,6 @@ namespace MVCWeb.Controllers
 
                         string fileName = Path.GetFileName(file.FileName);
 
-                        string pathToCheck = Path.Combine(localPath, fileName);
                         string tempfileName = "";
                         string ext = Path.GetExtension(file.FileName).ToLower();
 
@@ -353,7 +352,6 @@ namespace MVCWeb.Controllers
                         // set thumbnail size
                         int width = 200;
                         int height = 200;
-                        pathToCheck = Path.Combine(localPath, fileName);
                         tempfileName = Path.Combine(localPath, fileName);
 
                         // save tempfile back to upload folder
@@ -372,9 +370,7 @@ namespace MVCWeb.Controllers
                                 System.IO.File.Delete(tempfileName);
                             }
 
-                            string newFilename = Path.GetExtension(file.FileName);
-
-                            switch (newFilename.ToLower())
+                            switch (ext)
                             {
                                 case ".jpg":
                                     newImage.Save(tempfileName, System.Drawing.Imaging.ImageFormat.Jpeg);
@@ -575,7 +571,6 @@ namespace MVCWeb.Controllers
 
                         string fileName = Path.GetFileName(file.FileName);
 
-                        string pathToCheck = Path.Combine(localPath, fileName);
                         string tempfileName = "";
                         string ext = Path.GetExtension(file.FileName).ToLower();
 
@@ -586,7 +581,6 @@ namespace MVCWeb.Controllers
                             fileName = Path.GetFileNameWithoutExtension(file.FileName) + counter.ToString() + ext;
                         }
 
-                        pathToCheck = Path.Combine(localPath, fileName);
                         tempfileName = Path.Combine(localPath, fileName);
 
                         // save tempfile back to upload folder
@@ -611,9 +605,7 @@ namespace MVCWeb.Controllers
                                 System.IO.File.Delete(tempfileName);
                             }
 
-                            string newFilename = Path.GetExtension(file.FileName);
-
-                            switch (newFilename.ToLower())
+                            switch (ext)
                             {
                                 case ".jpg":
                                     newImage.Save(tempfileName, System.Drawing.Imaging.ImageFormat.Jpeg);

@@ -107,8 +107,6 @@ namespace MVCWeb.Controllers
 
                 // A missing IsRoot key makes the Equals call below throw. That is handled by the
                 // catch.
-                string isRoot = collection["IsRoot"];
-
                 // This must follow the parent assignment. A checked IsRoot overrides whatever
                 // parent was chosen and stores 0, which the listings treat as top-level.
                 if (!collection["IsRoot"].Equals("false"))

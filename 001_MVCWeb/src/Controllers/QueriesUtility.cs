@@ -23,13 +23,12 @@ namespace MVCWeb.Controllers
         {
             get
             {
-                Func<HOACRMDataContext, IEnumerable<DocCategory>> GetAllDocCategories = CompiledQuery.Compile(
+                return CompiledQuery.Compile(
                         (HOACRMDataContext context
                         ) =>
                         (from c in context.DocCategories
                          select c)
                               );
-                return GetAllDocCategories;
             }
         }
 
@@ -39,13 +38,12 @@ namespace MVCWeb.Controllers
         /// </summary>
         public static Func<HOACRMDataContext, Community> GetCommunityFromUserId(int userid)
         {
-            Func<HOACRMDataContext, Community> GetCommunityFromUserId = CompiledQuery.Compile(
+            return CompiledQuery.Compile(
                     (HOACRMDataContext context
                     ) =>
                     (from c in context.Communities
                     select c).Where(c => c.UserId == userid || c.ManagerId == userid).First()
                           );
-            return GetCommunityFromUserId;
         }
 
 
