@@ -13,10 +13,10 @@ namespace MVCWeb.Controllers
             // Zero or negative keeps existing cache headers.
             if (Duration <= 0) return;
             HttpCachePolicyBase httpCachePolicyBase = filterContext.HttpContext.Response.Cache;
-            var Max_Age_TimeSpan = TimeSpan.FromSeconds(Duration);
+            var maxAge = TimeSpan.FromSeconds(Duration);
             httpCachePolicyBase.SetCacheability(HttpCacheability.Public);
-            httpCachePolicyBase.SetExpires(DateTime.Now.Add(Max_Age_TimeSpan));
-            httpCachePolicyBase.SetMaxAge(Max_Age_TimeSpan);
+            httpCachePolicyBase.SetExpires(DateTime.Now.Add(maxAge));
+            httpCachePolicyBase.SetMaxAge(maxAge);
             // After expiry, browsers and shared proxies must recheck with the server before
             // reusing the copy.
             httpCachePolicyBase.AppendCacheExtension("must-revalidate, proxy-revalidate");

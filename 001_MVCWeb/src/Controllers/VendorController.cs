@@ -69,14 +69,14 @@ namespace MVCWeb.Controllers
                     }
                     string fName = Path.GetFileName(file.FileName);
                     string fullPath = Path.Combine(absFolder, fName);
-                    string fileExtenstion = Path.GetExtension(file.FileName).ToLower();
+                    string fileExtension = Path.GetExtension(file.FileName).ToLower();
                     Int32 counter = 0;
                     // Appends a counter before the extension until the name is free, e.g.
                     // logo.png, logo1.png, logo2.png.
                     while (System.IO.File.Exists(Path.Combine(absFolder, fName)))
                     {
                         counter++;
-                        fName = Path.GetFileNameWithoutExtension(file.FileName) + counter.ToString() + fileExtenstion;
+                        fName = Path.GetFileNameWithoutExtension(file.FileName) + counter.ToString() + fileExtension;
                     }
                     Int32 maxWidth = 160;
                     Int32 maxHeight = 160;
@@ -159,7 +159,7 @@ namespace MVCWeb.Controllers
                 vendorToEdit = dc.Vendors.Single(v => v.VendorId == id);
 
                 // Keeps the current logo URL when no new file is uploaded.
-                string _logoUrl = vendorToEdit.LogoUrl; // old thumbnail url
+                string logoUrl = vendorToEdit.LogoUrl; // old thumbnail url
                 // handle image upload
                 foreach (string fileName in Request.Files)
                 {
@@ -174,12 +174,12 @@ namespace MVCWeb.Controllers
                     }
                     string fName = Path.GetFileName(file.FileName);
                     string fullPath = Path.Combine(absFolder, fName);
-                    string fileExtenstion = Path.GetExtension(file.FileName).ToLower();
+                    string fileExtension = Path.GetExtension(file.FileName).ToLower();
                     Int32 counter = 0;
                     while (System.IO.File.Exists(Path.Combine(absFolder, fName)))
                     {
                         counter++;
-                        fName = Path.GetFileNameWithoutExtension(file.FileName) + counter.ToString() + fileExtenstion;
+                        fName = Path.GetFileNameWithoutExtension(file.FileName) + counter.ToString() + fileExtension;
                     }
 
                     fullPath = Path.Combine(absFolder, fName);
@@ -228,14 +228,14 @@ namespace MVCWeb.Controllers
                     if (deleteMe.Exists) { deleteMe.Delete(); }
 
                     // assign value to logo Url property
-                    _logoUrl = Url.Content("~/" + fLocation.Replace('\\', '/') + fName);
+                    logoUrl = Url.Content("~/" + fLocation.Replace('\\', '/') + fName);
 
                 }//foreach
               
                 // UpdateModel may bind LogoUrl from the form, so the chosen value is assigned
                 // afterwards to win.
                 UpdateModel(vendorToEdit);
-                vendorToEdit.LogoUrl = _logoUrl;
+                vendorToEdit.LogoUrl = logoUrl;
                 dc.SubmitChanges();
 
                 if ("true".Equals(collection["IsRedirectToView"]))
