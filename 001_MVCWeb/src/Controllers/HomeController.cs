@@ -229,8 +229,8 @@ namespace MVCWeb.Controllers
                     // If the user lookup above failed, user is still the blank new User, so this
                     // search uses its default UserId.
                     UsersInCommunity userInCommunity = dc.UsersInCommunities.First(x => x.UserId == user.UserId);
-                    Community _community = dc.Communities.First(x => x.CommunityId == userInCommunity.CommunityId);
-                    communityId = _community.CommunityId;
+                    Community community = dc.Communities.First(x => x.CommunityId == userInCommunity.CommunityId);
+                    communityId = community.CommunityId;
                 }
             }
             catch
@@ -264,8 +264,8 @@ namespace MVCWeb.Controllers
                 catch
                 {
                     UsersInCommunity userInCommunity = dc.UsersInCommunities.First(x => x.UserId == user.UserId);
-                    Community _community = dc.Communities.First(x => x.CommunityId == userInCommunity.CommunityId);
-                    communityId = _community.CommunityId;
+                    Community community = dc.Communities.First(x => x.CommunityId == userInCommunity.CommunityId);
+                    communityId = community.CommunityId;
                 }
             }
             catch

@@ -60,7 +60,7 @@ namespace MVCWeb.Helpers
         public static bool SendMail(string from, string to, string cc, string bcc, string subject,string msg,MailPriority priority)
         {
             try {
-                using (MailMessage _message = new MailMessage())
+                using (MailMessage message = new MailMessage())
                 {
                     // cc and bcc must not be null; an empty string skips them, otherwise each
                     // semicolon-separated entry must be a valid address.
@@ -69,7 +69,7 @@ namespace MVCWeb.Helpers
                         string[] ccEMails = cc.Split(';');
                         foreach (string m in ccEMails)
                         {
-                            _message.CC.Add(new MailAddress(m));
+                            message.CC.Add(new MailAddress(m));
                         }
                     }
                     if (bcc.Length > 0)
@@ -77,19 +77,19 @@ namespace MVCWeb.Helpers
                         string[] bccEMails = bcc.Split(';');
                         foreach(string m in bccEMails)
                         {
-                            _message.Bcc.Add(new MailAddress(m));
+                            message.Bcc.Add(new MailAddress(m));
                         }
                     }
-                    _message.From = new MailAddress(from);
-                    _message.To.Add(new MailAddress(to));
-                    _message.Subject = subject;
-                    _message.Body = msg;
-                    _message.IsBodyHtml = true;
-                    _message.Priority = priority;
+                    message.From = new MailAddress(from);
+                    message.To.Add(new MailAddress(to));
+                    message.Subject = subject;
+                    message.Body = msg;
+                    message.IsBodyHtml = true;
+                    message.Priority = priority;
 
                     using (SmtpClient client = new SmtpClient())
                     {
-                        client.Send(_message);
+                        client.Send(message);
                     }
                     return true;
                 }
