@@ -7,7 +7,7 @@ namespace Tests
 {
     public class ResizerTests
     {
-        private static readonly string Exe = Path.Combine(Repo.Root, "002_ShadowResizer/src/bin/ThumbnailResizer.exe");
+        private static readonly string Exe = Path.Combine(Repo.Root, "ShadowResizer/src/bin/ThumbnailResizer.exe");
 
         private static string Resize(params string[] arguments)
         {

@@ -24,7 +24,7 @@ namespace Tests
         private static string FindRoot()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "001_MVCWeb"))) dir = Path.GetDirectoryName(dir);
+            while (!Directory.Exists(Path.Combine(dir, "MVCWeb"))) dir = Path.GetDirectoryName(dir);
             return dir;
         }
 
@@ -51,7 +51,7 @@ namespace Tests
         // constructor then opens.
         public static void UseNewDatabase(string dataDirectory)
         {
-            Run("bash", "-c \"sqlite3 '" + dataDirectory + "/HOACRM.db' < '" + Root + "/001_MVCWeb/src/App_Data/HOACRM.sql'\"");
+            Run("bash", "-c \"sqlite3 '" + dataDirectory + "/HOACRM.db' < '" + Root + "/MVCWeb/src/App_Data/HOACRM.sql'\"");
             AppDomain.CurrentDomain.SetData("DataDirectory", dataDirectory);
         }
 
@@ -77,7 +77,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// The web site started as the README does (001_MVCWeb/start.sh), from a copy of the site with
+    /// The web site started as the README does (MVCWeb/start.sh), from a copy of the site with
     /// a fresh database, on free ports.
     /// </summary>
     public class Site : IDisposable
@@ -90,13 +90,13 @@ namespace Tests
         {
             string work = Repo.TempDir();
             SiteDir = Path.Combine(work, "site");
-            Repo.Run("bash", "-c \"cp -r '" + Repo.Root + "/001_MVCWeb/src' '" + SiteDir + "' && rm -rf '" + SiteDir + "'/obj '" + SiteDir + "'/Uploads '" + SiteDir + "'/Gallery '" + SiteDir + "'/App_Data/HOACRM.db '" + SiteDir + "'/App_Data/membership.tsv '" + SiteDir + "'/App_Data/Mail\"");
+            Repo.Run("bash", "-c \"cp -r '" + Repo.Root + "/MVCWeb/src' '" + SiteDir + "' && rm -rf '" + SiteDir + "'/obj '" + SiteDir + "'/Uploads '" + SiteDir + "'/Gallery '" + SiteDir + "'/App_Data/HOACRM.db '" + SiteDir + "'/App_Data/membership.tsv '" + SiteDir + "'/App_Data/Mail\"");
             int port = FreePort(), fcgiPort = FreePort(), smtpPort = FreePort();
             string config = Path.Combine(SiteDir, "Web.config");
             File.WriteAllText(config, File.ReadAllText(config).Replace("port=\"2525\"", "port=\"" + smtpPort + "\""));
             BaseUrl = "http://127.0.0.1:" + port;
 
-            var info = new ProcessStartInfo("bash", "-c \"exec bash '" + Repo.Root + "/001_MVCWeb/start.sh' > '" + work + "/site.log' 2>&1 < /dev/null\"") { UseShellExecute = false };
+            var info = new ProcessStartInfo("bash", "-c \"exec bash '" + Repo.Root + "/MVCWeb/start.sh' > '" + work + "/site.log' 2>&1 < /dev/null\"") { UseShellExecute = false };
             info.EnvironmentVariables["SITE_DIR"] = SiteDir;
             info.EnvironmentVariables["PORT"] = port.ToString();
             info.EnvironmentVariables["FCGI_PORT"] = fcgiPort.ToString();
