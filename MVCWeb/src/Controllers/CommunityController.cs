@@ -234,13 +234,7 @@ namespace MVCWeb.Controllers
         [Authorize(Roles = AppRoles.Administrators)]
         public ActionResult Create()
         {
-            CommunityNewViewData data = new CommunityNewViewData();
-            data.Community = new Community();
-            data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
-            data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-            data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-            
-            return View(data);
+            return View(NewViewData(new Community()));
         }
 
         //
@@ -413,28 +407,29 @@ namespace MVCWeb.Controllers
                 }
                 else
                 {
-                    CommunityNewViewData data = new CommunityNewViewData();
-                    data.Community = new Community();
-                    data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
-                    data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-                    data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-
-                    return View(data);
+                    return View(NewViewData(new Community()));
                 }
                 	
             }
             catch (Exception ex)
             {
                 ModelState.AddModelError("", ex.Message);
-
-                CommunityNewViewData data = new CommunityNewViewData();
-                data.Community = community;
-                data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
-                data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-                data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-
-                return View(data);
+                return View(NewViewData(community));
             }
+        }
+
+        /// <summary>
+        /// The Create and Edit form for this community, with the companies and the users that
+        /// own or manage no community yet.
+        /// </summary>
+        private CommunityNewViewData NewViewData(Community community)
+        {
+            CommunityNewViewData data = new CommunityNewViewData();
+            data.Community = community;
+            data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
+            data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
+            data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
+            return data;
         }
 
         //
@@ -653,25 +648,14 @@ namespace MVCWeb.Controllers
                 }
                 else
                 {
-                    CommunityNewViewData data = new CommunityNewViewData();
-                    data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
-                    data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-                    data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-                    data.Community = dc.Communities.Single(c => c.CommunityId == id);
-                    return View(data);
+                    return View(NewViewData(dc.Communities.Single(c => c.CommunityId == id)));
                 }
                 
             }
             catch (Exception ex)
             {
                 ModelState.AddModelError("", ex.Message);
-
-                CommunityNewViewData data = new CommunityNewViewData();
-                data.Companies = dc.Companies.OrderBy(c => c.Name).ToList();
-                data.Users = dc.Users.Where(u => !dc.Communities.Select(c => c.UserId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-                data.Managers = dc.Users.Where(u => !dc.Communities.Select(c => c.ManagerId).Contains(u.UserId)).OrderBy(u => u.LogInID).ToList();
-                data.Community = community;
-                return View(data);
+                return View(NewViewData(community));
             }
         }
 

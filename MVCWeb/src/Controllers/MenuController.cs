@@ -36,14 +36,18 @@ namespace MVCWeb.Controllers {
 
 		[Authorize(Roles = "Administrators")]
 		public ActionResult Create() {
+			return View(NewViewData(new Menu()));
+		}
+
+		// The Create form for this menu, with the site-wide roots to choose a parent from.
+		private MenuNewViewData NewViewData(Menu menu) {
 			var vd = new MenuNewViewData();
-			vd.Menu = new Menu();
+			vd.Menu = menu;
 			vd.Parents = dc.Menus.Where(m => (m.CommunityId == 0 || m.CommunityId == null) && (m.ParentMenuId == 0 || m.ParentMenuId == null)).OrderBy(x => x.MenuName).ToList();
 			// One sample Menu per distinct Type fills the type list; community menu types are left
 			// out here, unlike in Edit.
 			vd.Types = dc.Menus.GroupBy(e => e.Type).Select(g => g.First()).Where(m => m.Type != "CommunityMenu").ToList();
-
-			return View(vd);
+			return vd;
 		}
 
 		[Authorize(Roles = "Administrators")]
@@ -71,11 +75,7 @@ namespace MVCWeb.Controllers {
 				}
 			} catch (System.Exception ex) {
 				ModelState.AddModelError("", ex.Message);
-				var vd = new MenuNewViewData();
-				vd.Menu = menu;
-				vd.Parents = dc.Menus.Where(m => (m.CommunityId == 0 || m.CommunityId == null) && (m.ParentMenuId == 0 || m.ParentMenuId == null)).OrderBy(x => x.MenuName).ToList();
-				vd.Types = dc.Menus.GroupBy(e => e.Type).Select(g => g.First()).Where(m => m.Type != "CommunityMenu").ToList();
-				return View(vd);
+				return View(NewViewData(menu));
 			}
 		}
 
